@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class CarManager : MonoBehaviour
+{
+
+	public Vehicle car;
+	public Vehicle bus;
+
+	private PathfindingControl _pathControl;
+	private BuildManager _buildMananger;
+
+	void Start ()
+	{
+		_pathControl = GameObject.FindWithTag("Pathfinding").GetComponent<PathfindingControl> ();
+		_buildMananger = GameObject.FindWithTag ("GameController").GetComponent<BuildManager> ();
+
+		//events
+		CylerexActivity.addListener ("timerEventHourChange", hourEventHandler);
+	}
+
+	/// <summary>
+	/// At game hour 10, spawns one bus once at least 10 stores are complete. It starts on the grid
+	/// node of the first way's start, so busWay.ways must not be empty.
+	/// </summary>
+	private void hourEventHandler(CylerexEvent ev) {
+		//bus
+		if (TimerManager.hour == 10) {
+			if (_buildMananger.buildStoreCompleted >= 10) {
+				VehicleWays bus = _buildMananger.busWay;
+
+				//get start position
+				PathfindingGrid start = _pathControl.getNodeGrid ((int)bus.ways[ 0 ].start.x, (int)bus.ways[ 0 ].start.y);
+				Vehicle thisBus = Instantiate(this.bus, start.thisTransform.position, Quaternion.identity) as Vehicle;
+				thisBus.vehicleWay = bus;
+
+			}
+		}
+	}
+}
