@@ -591,8 +591,8 @@ public class BuildManager : MonoBehaviour {
 
         }
 
-        //Promoção de roupas as 20:00
-        else if (TimerManager.hour == 20 && TimerManager.weekday == 7 && TimerManager.weekday == 1) {
+        //Promoção de roupas as 20:00 no sábado e no domingo
+        else if (TimerManager.hour == 20 && (TimerManager.weekday == 7 || TimerManager.weekday == 1)) {
             eventTimes = builds.FindAll(i => i.buildType == Build.BuildTypeStyle.store
                 && i.buildStatus == Build.BuildStatusType.ready
                 && i.isOpen == true
@@ -607,8 +607,8 @@ public class BuildManager : MonoBehaviour {
             }
         }
 
-        //Promoção de entretenimento as 14:00
-        else if (TimerManager.hour == 14 && TimerManager.weekday == 5 && TimerManager.weekday == 1) {
+        //Promoção de entretenimento as 14:00 na quinta e no domingo
+        else if (TimerManager.hour == 14 && (TimerManager.weekday == 5 || TimerManager.weekday == 1)) {
             eventTimes = builds.FindAll(i => i.buildType == Build.BuildTypeStyle.store
                 && i.buildStatus == Build.BuildStatusType.ready
                 && i.isOpen == true

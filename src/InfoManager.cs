@@ -6,7 +6,7 @@ public class InfoManager : MonoBehaviour
 
 	void Awake ()
 	{
-	
+		CylerexActivity.addListener ("timerEventMonthChange", saveMonthInfo);
 	}
 
 	/// <summary>

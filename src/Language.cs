@@ -17,7 +17,7 @@ public class Language {
     [XmlRoot("mainmenu")]
     public struct MainMenu {
 
-        [XmlRoot("general")]
+        [XmlRoot("general"), XmlType("MainMenuGeneral")]
         public struct General {
 
             [XmlElement("new_game")]
@@ -92,7 +92,7 @@ public class Language {
 	
     [XmlRoot("gameplay")]
     public struct GamePlay {
-        [XmlRoot("general")]
+        [XmlRoot("general"), XmlType("GamePlayGeneral")]
         public struct General {
 
             [XmlElement("money_symbol")]
@@ -181,7 +181,7 @@ public class Language {
             /// This is a distinct type from GamePlay.General despite the shared name. It maps the
             /// general element under gameplay/menus.
             /// </summary>
-            [XmlRoot("general")]
+            [XmlRoot("general"), XmlType("MenusGeneral")]
             public struct General {
 
                 [XmlElement("build")]

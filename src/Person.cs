@@ -34,6 +34,7 @@ public class Person : MonoBehaviour {
 
     void Awake() {
 		_pathControl = GameObject.FindWithTag( "Pathfinding" ).GetComponent<PathfindingControl>();
+        _buildManager = GameObject.FindWithTag( "GameController" ).GetComponent<BuildManager>();
         anim = GetComponent<Animation>();
         if ( haveAnimation ) {
             anim.Play("idle");

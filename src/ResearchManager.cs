@@ -168,7 +168,7 @@ public class ResearchManager : MonoBehaviour
 			return obj == id;
 		});
 		ResearchManager.Missions tempMission = listOfMissions [id];
-		if(tempMission.SteamAchievement != Achievements.Achievement.Nenhum) {
+		if(tempMission.SteamAchievement != Achievements.Achievement.ACH_NONE) {
 			Achievements.singleton.UnlockAchievement(tempMission.SteamAchievement);
 		}
 		_audioManager.playFx (AudioManager.FxType.moneyCollect);

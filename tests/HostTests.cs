@@ -1,0 +1,399 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class HostTests
+{
+	[Fact]
+	public void StartGoesFromSceneZeroThroughTheMenuIntoTheGame ()
+	{
+		Play.reset ();
+		MainGame.defaultLocale = "pt_br";
+		Program.start ();
+		Program.wait (0.2f);
+		Play.clickText ("Novo jogo");
+		Assert.NotNull (GameObject.FindWithTag ("GameController"));
+		Assert.Null (Object.FindObjectOfType<MainMenu> ());
+		Assert.NotNull (Play.drawn ("$6500"));
+
+		int hour = TimerManager.hour;
+		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		Assert.Equal (hour + 1, TimerManager.hour);
+
+		MainGame.defaultLocale = "xx_yy";
+		MainGame.loadLanguages ();
+		Assert.Equal ("en_us", MainGame.defaultLocale);
+		Assert.Equal ("Yes", MainGame.locale.gameplay.menus.general.yes);
+	}
+
+	[Fact]
+	public void AutosaveAtElevenAndTwentyButNotWhileASaveRuns ()
+	{
+		Play.game ();
+		TimerManager.setTime (10, 1, 2, 1, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		Assert.True (File.Exists ("SavesDir/player1.mn"));
+		Assert.NotNull (Play.drawn ("Game saved."));
+
+		File.Delete ("SavesDir/player1.mn");
+		Play.get<SaveManager> ().saving = true;
+		TimerManager.setTime (19, 1, 2, 1, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		Assert.Equal (20, TimerManager.hour);
+		Assert.False (File.Exists ("SavesDir/player1.mn"));
+	}
+
+	[Fact]
+	public void SaveAndLoadGiveBackTheGame ()
+	{
+		Play.reset ();
+		Program.start ();
+		Program.wait (0.2f);
+		Play.clickText ("New game");
+		Build bakery = Play.place ("Bakery", 3, 3);
+		Program.wait (16);
+		Play.closeAlerts ();
+		Build bar = Play.place ("Bar", 6, 8);
+		// Closed, so no shopper changes the vault or the stock.
+		bakery.isOpen = false;
+		bakery.set (7, 120, 1, 2, 3, 80, 1, 2, 300, 900);
+		bakery.callCollectStart (30);
+		bakery.callRestockStart ();
+		bakery.callHideEmployeeStart ();
+
+		ResearchManager research = Play.get<ResearchManager> ();
+		research.startResearch (research.precreated [2]);
+		research.researches.Add (research.precreated [0]);
+		research.getSomeValue (1);
+		BuildManager manager = Play.get<BuildManager> ();
+		manager.firedEmployeesInWeek = 2;
+		manager.weekJuros = 33;
+		EventManager events = Play.get<EventManager> ();
+		events.nextDayToEvent = 14;
+		events.waitForSetDay = false;
+		TimerManager.setTime (15, 12, 4, 3, 2016);
+		int money = MainGame.globalMoney;
+		Vector3 barPosition = bar.transform.position;
+		float barRotation = bar.transform.rotation.eulerAngles.y;
+
+		Play.get<GameManager> ().saveCall ();
+		Program.wait (0.2f);
+
+		Play.restart ();
+		Program.start ();
+		Program.wait (0.2f);
+		Assert.NotNull (Play.drawn ("Continue (12/3/2016 $" + money + ")"));
+		Play.clickText ("Continue");
+
+		Assert.Equal (money, MainGame.globalMoney);
+		Assert.Equal (new[] { 15, 12, 4, 3, 2016 }, new[] { TimerManager.hour, TimerManager.day, TimerManager.weekday, TimerManager.month, TimerManager.year });
+		manager = Play.get<BuildManager> ();
+		Assert.Equal (new[] { 2, 33, 4500 }, new[] { manager.firedEmployeesInWeek, manager.weekJuros, manager.creditsBank });
+		Assert.Equal (14, Play.get<EventManager> ().nextDayToEvent);
+		Assert.False (Play.get<EventManager> ().waitForSetDay);
+		research = Play.get<ResearchManager> ();
+		Assert.Equal (2, research.findResearch (2));
+		Assert.Equal (1, research.findResearch (0));
+		Assert.True (research.lendingCollected);
+		Assert.Equal (3000, research.lendingValue);
+		Assert.Contains (0, research.listCompletedMissons);
+		Assert.Contains (1, research.listShowMissons);
+
+		Assert.Equal (2, manager.builds.Count);
+		bakery = manager.builds.Find (b => b.properties.id == 0);
+		bar = manager.builds.Find (b => b.properties.id == 2);
+		Assert.Equal (Build.BuildStatusType.ready, bakery.buildStatus);
+		Assert.Equal (Build.BuildStatusType.construction, bar.buildStatus);
+		Assert.Equal (barPosition, bar.transform.position);
+		Assert.Equal (barRotation, bar.transform.rotation.eulerAngles.y, 2);
+		Assert.Equal (new[] { 7, 120, 1, 2, 3, 80, 30, 1, 2 }, bakery.getAll ());
+		Assert.Equal (new[] { 300, 900 }, new[] { bakery.SalesMonth, bakery.TotalSales });
+		Assert.True (bakery.isCollecting && bakery.isRestocking && bakery.isHiring);
+		Assert.Same (bakery, Play.cell (3, 4).buildReference);
+		Assert.Equal (PathfindingGrid.gridType.buidingArea, Play.cell (3, 3).type);
+		Assert.Equal (2, bar.gridOcupation.Count);
+
+		bakery.isOpen = false;
+		Program.wait (31);
+		Assert.Equal (money + 120, MainGame.globalMoney);
+		Assert.Equal (4, bakery.employeesHided);
+	}
+
+	[Fact]
+	public void BrokenOrDoctypeSaveIsRefused ()
+	{
+		foreach (string text in new[] { "<!DOCTYPE commanager [<!ENTITY a \"1\">]><commanager><zM>99999</zM></commanager>", "<commanager><zM>99999</zM" }) {
+			Play.reset ();
+			Directory.CreateDirectory ("SavesDir");
+			MemoryCard.saveFile ("player1.mn", text);
+			Play.load (2);
+			Assert.Equal (6500, MainGame.globalMoney);
+			Assert.Contains ("Error to load", Play.output.ToString ());
+		}
+	}
+
+	[Fact]
+	public void ConfigIsSavedReadBackAndApplied ()
+	{
+		Play.reset ();
+		Program.start ();
+		Program.wait (0.2f);
+		Play.clickText ("Options");
+		Play.clickText ("Music +");
+		Play.clickText ("Sound effects -");
+		Play.clickText ("Language");
+		Assert.NotNull (Play.drawn ("Idioma"));
+		Play.clickText (MainGame.locale.mainmenu.general.back);
+		Program.wait (0.2f);
+
+		Play.restart ();
+		Program.start ();
+		Program.wait (0.2f);
+		Assert.Equal (new object[] { "pt_br", 40, 60 }, new object[] { MainGame.defaultLocale, MainGame.defaultMusicVolume, MainGame.defaultSfxVolume });
+		Play.clickText ("Novo jogo");
+		Assert.Equal (0.32f, Play.get<GameManager> ().GetComponent<AudioSource> ().volume, 3);
+		Play.get<AudioManager> ().playFx (AudioManager.FxType.moneyCollect);
+		Assert.Contains ("sound: moneyCollect 0.60", Play.output.ToString ());
+	}
+
+	[Fact]
+	public void ShoppersWalkToTheStoreBuyAndLeave ()
+	{
+		Play.game ();
+		BuildManager manager = Play.get<BuildManager> ();
+		Build bakery = Play.ready (Play.get<ConstructManager> ().stores [0], 3, 3);
+		int most = 0;
+		for (int i = 0; i < 240; i++) {
+			Program.wait (1);
+			most = Mathf.Max (most, bakery.clients_inside.Count);
+		}
+		Assert.True (bakery.TotalSales > 0);
+		Assert.Equal ((20 - bakery.stock) * 10, bakery.TotalSales);
+		Assert.InRange (most, 1, bakery.properties.capacity);
+		// Shoppers back in the pool are disabled and parked.
+		Assert.Contains (Object.FindObjectsOfType<Person> (), p => !p.enabled && p.transform.position == BuildManager.stackPosition);
+		// The walkers of the PersonsManager come on top of the pool of 180.
+		Assert.True (Object.FindObjectsOfType<Person> ().Length > 180);
+	}
+
+	[Fact]
+	public void BusDropsShoppersAtTenWithTenStores ()
+	{
+		Play.game ();
+		BuildManager manager = Play.get<BuildManager> ();
+		manager.buildStoreCompleted = 10;
+		TimerManager.setTime (9, 1, 2, 1, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		Assert.Contains ("sound: bus", Play.output.ToString ());
+		Vehicle bus = Object.FindObjectOfType<Vehicle> ();
+		Assert.NotNull (bus);
+		// Shoppers taken from the pool right at the drop point came off the bus.
+		Vector3 drop = Play.cell (10, 4).transform.position;
+		Dictionary<Person, bool> was = new Dictionary<Person, bool> ();
+		int dropped = 0;
+		for (int i = 0; i < 600; i++) {
+			Engine.Frame (Program.frameTime);
+			foreach (Person p in Object.FindObjectsOfType<Person> ()) {
+				bool before;
+				if (p.enabled && !(was.TryGetValue (p, out before) && before) && Vector3.Distance (p.transform.position, drop) < 0.5f) {
+					dropped++;
+				}
+				was [p] = p.enabled;
+			}
+		}
+		Assert.InRange (dropped, 6, 9);
+		Program.wait (20);
+		Assert.True (bus == null);
+	}
+
+	[Fact]
+	public void HourlyRiotLightHolidayAndPromotions ()
+	{
+		Play.game ();
+		BuildManager manager = Play.get<BuildManager> ();
+		ConstructManager construct = Play.get<ConstructManager> ();
+
+		manager.firedEmployeesInWeek = 4;
+		TimerManager.setTime (9, 6, 3, 1, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 6.5f);
+		Assert.True (manager.inRiot && manager.riotInWeek);
+		Assert.Equal (6, Object.FindObjectsOfType<Npcs> ().Length);
+		Assert.NotNull (Play.drawn ("protest"));
+		Program.wait (40);
+		Assert.Empty (Object.FindObjectsOfType<Npcs> ());
+		Assert.False (manager.inRiot);
+		Assert.NotNull (Play.drawn ("The protest is over"));
+
+		TimerManager.setTime (18, 6, 3, 1, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 6);
+		Assert.Equal ("skyNight", RenderSettings.skybox.name);
+		Assert.Equal (0.25f, manager.sunLight.intensity, 2);
+		TimerManager.setTime (5, 7, 4, 1, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		Assert.Equal ("skyDay", RenderSettings.skybox.name);
+
+		Play.ready (construct.stores [0], 3, 3);
+		TimerManager.setTime (11, 7, 4, 1, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		Assert.NotNull (Play.drawn ("Food stores are on promotion"));
+
+		for (int x = 5; x < 11; x += 2) {
+			Play.ready (construct.stores [3], x, 3);
+			Play.ready (construct.stores [4], x, 8);
+		}
+		TimerManager.setTime (19, 10, 7, 1, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		Assert.NotNull (Play.drawn ("Clothing sale"));
+		TimerManager.setTime (13, 12, 5, 1, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		Assert.NotNull (Play.drawn ("Entertainment promotion"));
+
+		// On a holiday the burst replaces the promotions.
+		TimerManager.setTime (9, 25, 1, 12, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		Assert.NotNull (Play.drawn ("Holiday today: Christmas"));
+		Assert.Contains ("sound: warning3", Play.output.ToString ());
+	}
+
+	[Fact]
+	public void DailyInterestAgentsIncidentsAndHolidayWarning ()
+	{
+		Play.game ();
+		BuildManager manager = Play.get<BuildManager> ();
+		EventManager events = Play.get<EventManager> ();
+		ConstructManager construct = Play.get<ConstructManager> ();
+		Build bakery = Play.ready (construct.stores [0], 3, 3);
+		Build bar = Play.ready (construct.stores [2], 5, 3);
+		for (int x = 7; x < 13; x += 2) {
+			Play.ready (construct.stores [1], x, 3);
+		}
+
+		MainGame.globalMoney = -2500;
+		manager.haveAgentsInThisWeek = true;
+		TimerManager.setTime (23, 19, 4, 12, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		Assert.Equal (25, manager.weekJuros);
+		Assert.Equal (7500, MainGame.globalMoney);
+		Assert.NotNull (Play.drawn ("Christmas is coming"));
+		Assert.NotNull (Object.FindObjectsOfType<Npcs> ().FirstOrDefault (n => n.isAgent));
+		Assert.True (events.nextDayToEvent > 19 && !events.waitForSetDay);
+
+		Play.clickText ("Yes");
+		Program.wait (40);
+		Assert.Equal (1, manager.agentsInWeek);
+
+		// The incident of the chosen day: a thief at night takes the vault, a fire by day.
+		events.thisDayHaveEvent = true;
+		events.hourToEvent = 3;
+		manager.builds.ForEach (b => b.vault = 100);
+		TimerManager.setTime (2, 21, 6, 12, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		Assert.Equal (1, manager.builds.Count (b => b.vault == 0));
+		Assert.NotNull (Object.FindObjectsOfType<Npcs> ().FirstOrDefault (n => n.tag == "trief"));
+		events.hourToEvent = 10;
+		manager.builds.ForEach (b => b.conservation = 30);
+		TimerManager.setTime (9, 21, 6, 12, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		Assert.Equal (1, manager.builds.Count (b => b.conservation == 0));
+
+		// Five agent visits let the competition build its house on weekday 2.
+		manager.agentsInWeek = 5;
+		TimerManager.setTime (23, 21, 1, 12, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		Assert.Contains (manager.builds, b => b.properties.id == 22);
+		Assert.Same (manager.builds.Find (b => b.properties.id == 22), Play.cell (18, 7).buildReference);
+		Assert.Equal (0, manager.agentsInWeek);
+	}
+
+	[Fact]
+	public void MissionsPayOnceAndUnlockTheAchievement ()
+	{
+		Play.game ();
+		Program.wait (0.1f);
+		Assert.NotNull (Play.drawn ("Build a bar"));
+		Build bar = Play.place ("Bar", 3, 3);
+		Assert.NotNull (bar);
+		Assert.Equal (6500 - 1500 + 500, MainGame.globalMoney);
+		bool achieved;
+		Assert.True (Steamworks.SteamUserStats.GetAchievement ("ACH_BUILD_BAR", out achieved) && achieved);
+		Assert.Contains ("sound: completeMission", Play.output.ToString ());
+
+		Play.place ("Bar", 6, 3);
+		Assert.Equal (5500 - 1500, MainGame.globalMoney);
+
+		MainGame.globalMoney = 10500;
+		Assert.Equal (11500, MainGame.globalMoney);
+		Assert.True (Steamworks.SteamUserStats.GetAchievement ("ACH_MONEY_10000", out achieved) && achieved);
+		Assert.Contains (5, Play.get<ResearchManager> ().listShowMissons);
+	}
+
+	[Fact]
+	public void CameraPansInsideItsBoundsAndZooms ()
+	{
+		Play.game ();
+		Transform camera = Camera.main.transform;
+		float x = camera.position.x;
+		Input.SetAxis ("Vertical", 1);
+		Program.wait (1);
+		Assert.True (camera.position.x > x);
+		Program.wait (20);
+		Assert.Equal (42f, camera.position.x);
+		Input.SetAxis ("Vertical", 0);
+
+		Program.move (1023.5f, 300);
+		float z = camera.position.z;
+		Program.wait (1);
+		Assert.True (camera.position.z < z);
+		Program.move (512, 384);
+
+		Input.SetAxis ("Mouse ScrollWheel", 1);
+		Program.wait (1);
+		Assert.Equal (8f, Camera.main.orthographicSize);
+		Input.SetAxis ("Mouse ScrollWheel", -1);
+		Program.wait (1);
+		Assert.Equal (20f, Camera.main.orthographicSize);
+		Input.SetAxis ("Mouse ScrollWheel", 0);
+	}
+
+	[Fact]
+	public void CameraFollowsADragOnMobile ()
+	{
+		Play.game (mobile: true);
+		Transform camera = Camera.main.transform;
+		float x = camera.position.x;
+		Program.touch (512, 384, TouchPhase.Began);
+		Program.touch (560, 384, TouchPhase.Moved);
+		Assert.Equal (x - 2, camera.position.x, 2);
+	}
+
+	[Fact]
+	public void ResolutionPanelAppliesCancelsAndConfirms ()
+	{
+		Play.reset ();
+		Program.start ();
+		Program.wait (0.2f);
+		Play.clickText ("Options");
+		Play.clickText ("Resolution");
+		Assert.NotNull (Play.drawn ("RESOLUTION"));
+		Assert.NotNull (Play.drawn ("1024x768"));
+
+		Play.clickText ("1280x720");
+		Assert.Equal (new[] { 1280, 720 }, new[] { Screen.width, Screen.height });
+		Assert.Equal (1440f, TextureUtils.fixTextureSizeBaseWidth);
+		Play.clickText ("Fantastic");
+		Assert.Equal (5, QualitySettings.GetQualityLevel ());
+		Play.clickText ("CANCEL");
+		Assert.Equal (new[] { 1024, 768 }, new[] { Screen.width, Screen.height });
+		Assert.Null (Play.drawn ("RESOLUTION"));
+		Assert.NotNull (Play.drawn ("Music +"));
+
+		Play.clickText ("Resolution");
+		Play.clickText ("Windowed");
+		Assert.False (Screen.fullScreen);
+		Play.clickText ("CONFIRM");
+		Assert.Null (Play.drawn ("RESOLUTION"));
+		Assert.False (Screen.fullScreen);
+	}
+}
