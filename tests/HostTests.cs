@@ -176,6 +176,7 @@ public class HostTests
 		Assert.Contains (Object.FindObjectsOfType<Person> (), p => !p.enabled && p.transform.position == BuildManager.stackPosition);
 		// The walkers of the PersonsManager come on top of the pool of 180.
 		Assert.True (Object.FindObjectsOfType<Person> ().Length > 180);
+		Assert.DoesNotContain ("Exception", Play.output.ToString ());
 	}
 
 	[Fact]
@@ -255,6 +256,7 @@ public class HostTests
 		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
 		Assert.NotNull (Play.drawn ("Holiday today: Christmas"));
 		Assert.Contains ("sound: warning3", Play.output.ToString ());
+		Assert.DoesNotContain ("Exception", Play.output.ToString ());
 	}
 
 	[Fact]
@@ -305,6 +307,7 @@ public class HostTests
 		Assert.Contains (manager.builds, b => b.properties.id == 22);
 		Assert.Same (manager.builds.Find (b => b.properties.id == 22), Play.cell (18, 7).buildReference);
 		Assert.Equal (0, manager.agentsInWeek);
+		Assert.DoesNotContain ("Exception", Play.output.ToString ());
 	}
 
 	[Fact]

@@ -47,7 +47,7 @@ namespace UnityEngine
             return Raycast(origin, direction, out RaycastHit _, maxDistance, layerMask);
         }
 
-        // The nearest box hit within maxDistance; a ray starting inside a box hits it at distance 0.
+        // The nearest box hit within maxDistance; as in Unity, a box the ray starts inside is not hit.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default(RaycastHit);
@@ -86,8 +86,8 @@ namespace UnityEngine
                 far = Math.Min(far, t2);
                 if (near > far) return false;
             }
-            if (far < 0) return false;
-            t = Math.Max(near, 0f);
+            if (near < 0) return false;
+            t = near;
             return true;
         }
     }
