@@ -6,7 +6,6 @@ namespace Steamworks
     public enum EResult
     {
         k_EResultOK = 1,
-        k_EResultFail = 2,
         k_EResultInvalidParam = 8,
     }
 
@@ -85,12 +84,6 @@ namespace Steamworks
         public static bool SetStat(string name, int data)
         {
             stats[name] = data;
-            return true;
-        }
-
-        public static bool GetStat(string name, out int data)
-        {
-            stats.TryGetValue(name, out data);
             return true;
         }
 

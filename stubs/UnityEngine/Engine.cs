@@ -99,7 +99,6 @@ namespace UnityEngine
             scenes.Clear();
             pendingScene = null;
             loading = false;
-            Application.loadedLevel = 0;
             Time.Reset();
             Input.Reset();
             GUI.BeginFrame();
@@ -241,7 +240,6 @@ namespace UnityEngine
                 if (!go.destroyed && go.transform.parentT == null && !go.keep && !IsPrefab(go)) DestroyNow(go);
             DestroyDoomed();
 
-            Application.loadedLevel = index;
             loading = true;
             try { scenes[index](); }
             catch (Exception e) { Report(e); }

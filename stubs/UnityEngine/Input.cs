@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public Vector2 position;
         public TouchPhase phase;
-        public int fingerId;
     }
 
     public static class Input
@@ -57,7 +56,6 @@ namespace UnityEngine
     {
         public int width;
         public int height;
-        public int refreshRate;
     }
 
     public static class SleepTimeout
@@ -82,7 +80,7 @@ namespace UnityEngine
 
         public static Resolution currentResolution { get { return Res(width, height); } }
 
-        static Resolution Res(int w, int h) { return new Resolution { width = w, height = h, refreshRate = 60 }; }
+        static Resolution Res(int w, int h) { return new Resolution { width = w, height = h }; }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {

@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 
@@ -11,13 +10,11 @@ namespace UnityEngine
     public static class Time
     {
         internal static double now;
-        static readonly Stopwatch clock = Stopwatch.StartNew();
 
         public static float time { get { return (float)now; } }
         public static float deltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 
         internal static void Advance(float dt)
         {
@@ -31,21 +28,18 @@ namespace UnityEngine
             deltaTime = 0;
             timeScale = 1f;
             frameCount = 0;
-            clock.Restart();
         }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal enum Wait { NextFrame, Seconds, EndOfFrame, Other }
 
@@ -69,7 +63,6 @@ namespace UnityEngine
     public static class Application
     {
         public static string dataPath { get { return Directory.GetCurrentDirectory(); } }
-        public static int loadedLevel { get; internal set; }
 
         public static void OpenURL(string url) { Engine.Output.WriteLine("url: " + url); }
         public static void Quit() { Engine.Output.WriteLine("quit"); }

@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material sharedMaterial;
-        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -57,10 +56,6 @@ namespace UnityEngine
         public float volume = 1f;
         public AudioClip clip;
 
-        public void Play() { }
-
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
             if (clip == null)
@@ -99,7 +94,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public void SetTrigger(int id) { }
-        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 
         // FNV-1a: the same name always gives the same number.
         public static int StringToHash(string name)

@@ -20,12 +20,10 @@ namespace UnityEngine
         public Collider collider;
         public Vector3 point;
         public float distance;
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public class Collider : Component
     {
-        public bool enabled = true;
     }
 
     // Axis-aligned: rotation is ignored.
@@ -55,7 +53,7 @@ namespace UnityEngine
             bool found = false;
             foreach (Component c in Engine.components)
             {
-                if (!(c is BoxCollider box) || !box.enabled || box.destroyed) continue;
+                if (!(c is BoxCollider box) || box.destroyed) continue;
                 GameObject go = box.gameObject;
                 if (go.destroyed || !go.activeInHierarchy || Engine.IsPrefab(go) || ((1 << go.layer) & layerMask) == 0) continue;
                 Vector3 centre = box.transform.position + box.center;

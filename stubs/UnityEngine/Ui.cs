@@ -10,7 +10,8 @@ namespace UnityEngine.UI
         public string text;
         public Rect rect;
 
-        void OnGUI() { GUI.Label(rect, text); }
+        // A button on the same object draws this text as its caption.
+        void OnGUI() { if (GetComponent<Button>() == null) GUI.Label(rect, text); }
     }
 
     public class Button : MonoBehaviour
@@ -58,7 +59,6 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
-            public OptionData() { }
             public OptionData(string text) { this.text = text; }
         }
 
