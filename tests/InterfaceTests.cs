@@ -9,7 +9,8 @@ public class InterfaceTests
 	{
 		Play.game ();
 		Play.clickText ("Bakery");
-		Program.move (Play.pixel (Play.cell (5, 3).transform.position).x, Play.pixel (Play.cell (5, 3).transform.position).y);
+		Vector2 p = Play.pixel (Play.cell (5, 3).transform.position);
+		Program.move (p.x, p.y);
 		Program.wait (0.1f);
 		// The preview follows the pointer: the door marker on the cell, the sidewalk marker beside it.
 		Assert.Contains (Object.FindObjectsOfType<Renderer> (), r => r.sharedMaterial != null && r.sharedMaterial.name == "gridDoor" && r.transform.position.x == 10);

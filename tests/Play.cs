@@ -121,10 +121,11 @@ public static class Play
 	public static Build place (string name, int x, int y)
 	{
 		int count = get<BuildManager> ().builds.Count;
+		Vector2 p = pixel (cell (x, y).transform.position);
 		clickText (name);
-		Program.move (pixel (cell (x, y).transform.position).x, pixel (cell (x, y).transform.position).y);
+		Program.move (p.x, p.y);
 		Program.wait (0.1f);
-		clickWorld (cell (x, y).transform.position);
+		Program.click (p.x, p.y);
 		BuildManager manager = get<BuildManager> ();
 		return manager.builds.Count > count ? manager.builds [manager.builds.Count - 1] : null;
 	}
