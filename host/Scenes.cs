@@ -109,7 +109,6 @@ public static class Scenes
 		cameraObject.transform.position = new Vector3 (21, 30, 10);
 		cameraObject.transform.rotation = Quaternion.Euler (90, 0, 0);
 		Camera camera = cameraObject.AddComponent<Camera> ();
-		camera.orthographic = true;
 		// 24 pixels a world unit on a 768 pixel high screen.
 		camera.orthographicSize = 16;
 		CameraControl cameraControl = cameraObject.AddComponent<CameraControl> ();
@@ -129,7 +128,6 @@ public static class Scenes
 		gameManager.inputType = mobile ? GameManager.InputStyleType.mobile : GameManager.InputStyleType.desktop;
 		gameManager.buildType = demo ? GameManager.BuildStyleType.demo : GameManager.BuildStyleType.full;
 		AudioSource music = controller.AddComponent<AudioSource> ();
-		music.clip = clip ("soundtrack");
 		music.volume = 0.8f;
 		set (gameManager, "m_mainSoundTrack", music);
 		controller.AddComponent<UserInterface> ();
@@ -158,10 +156,11 @@ public static class Scenes
 			build ("Bar", 2, Build.BuildTypeStyle.store, Build.BuildCategory.drink, 1500, 8, 2, false),
 			build ("ClothingStore", 3, Build.BuildTypeStyle.store, Build.BuildCategory.clothing, 2000, 6, 2, false),
 			build ("Cinema", 4, Build.BuildTypeStyle.store, Build.BuildCategory.entertainment, 3000, 12, 2, true),
+			build ("Drugstore", 5, Build.BuildTypeStyle.store, Build.BuildCategory.health, 1600, 6, 1, true),
 			build ("Library", 6, Build.BuildTypeStyle.store, Build.BuildCategory.culture, 1800, 6, 1, true)
 		};
 		constructManager.environment = new Build[] {
-			build ("Tree", 0, Build.BuildTypeStyle.environment, Build.BuildCategory.none, 100, 0, 1, true)
+			build ("Tree", 7, Build.BuildTypeStyle.environment, Build.BuildCategory.none, 100, 0, 1, true)
 		};
 		constructManager.services = new Build[] {
 			build ("PoliceStation", 19, Build.BuildTypeStyle.service, Build.BuildCategory.none, 2500, 4, 2, true),
@@ -169,7 +168,6 @@ public static class Scenes
 		};
 		constructManager.environment [0].properties.needSideWalk = false;
 		constructManager.environment [0].properties.isPeopleBuild = false;
-		constructManager.constructoids = new GameObject[0];
 		constructManager.IAHouse = build ("CompetitorStore", 22, Build.BuildTypeStyle.store, Build.BuildCategory.food, 1500, 6, 1, true);
 		saveManager.listBuilds.AddRange (constructManager.stores);
 		saveManager.listBuilds.AddRange (constructManager.environment);
@@ -198,7 +196,6 @@ public static class Scenes
 		buildManager.peopleWays = new Vector2[] {
 			new Vector2 (0, 4), new Vector2 (gridWidth - 1, 4), new Vector2 (0, 7), new Vector2 (gridWidth - 1, 7)
 		};
-		buildManager.carWays = new VehicleWays[0];
 		buildManager.busWay = new VehicleWays ();
 		BuildManager.Ways busRoute = new BuildManager.Ways ();
 		busRoute.start = new Vector2 (1, 5);
@@ -245,9 +242,11 @@ public static class Scenes
 		GameObject go = Engine.Prefab (name);
 		go.tag = "build";
 		go.layer = buildLayer;
+		// The cells lie along the build's own z from its door cell; it stands taller than a shopper
+		// at its door.
 		BoxCollider box = go.AddComponent<BoxCollider> ();
-		box.center = new Vector3 (0, 1, 0);
-		box.size = new Vector3 (2, 2, 2);
+		box.center = new Vector3 (0, 1.5f, width - 1);
+		box.size = new Vector3 (2, 3, width * 2);
 		GameObject line = Engine.Prefab (name + "Line", go.transform);
 		Renderer lineRenderer = line.AddComponent<MeshRenderer> ();
 		lineRenderer.enabled = false;
@@ -263,7 +262,7 @@ public static class Scenes
 		build.properties.capacity = capacity;
 		build.properties.category = category;
 		build.properties.size = new Vector2 (width, 1);
-		build.properties.employeeCost = 40;
+		build.properties.employeeCost = type == Build.BuildTypeStyle.environment ? 0 : 40;
 		build.properties.isDailyStore = daily;
 		build.properties.isPeopleBuild = true;
 		build.properties.lineToMark = lineRenderer;

@@ -131,7 +131,8 @@ public class Build : MonoBehaviour
 		}
 	}
 
-	// The first shopper inside buys one item while there is stock, then leaves.
+	// The first shopper inside buys one item while there is stock, then leaves. Each sale wears
+	// the store by one point of conservation.
 	IEnumerator serveClients ()
 	{
 		while (true) {
@@ -143,6 +144,7 @@ public class Build : MonoBehaviour
 					SalesMonth += price;
 					TotalSales += price;
 					stock--;
+					conservation = Mathf.Max (0, conservation - 1);
 				}
 				clients_inside.RemoveAt (0);
 				client.exitToStore ();
@@ -229,10 +231,11 @@ public class Build : MonoBehaviour
 		startActivities ();
 	}
 
-	// A thief takes the vault.
+	// A thief takes the vault, and the store is investigated.
 	public void startTrief ()
 	{
 		vault = 0;
+		startInvestigation ();
 	}
 
 	public void startFire ()

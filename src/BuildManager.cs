@@ -714,10 +714,10 @@ public class BuildManager : MonoBehaviour {
     }
 
     public Build.BuildCategory getInteresting() {
-        // The divisor is 4 plus the number of stores and services, and percentages are truncated.
-        // With none, each weight-1 category gets 25; one store makes its category 2 of 5 (40) and
-        // the rest 20.
-        int sum = 4 + builds.FindAll(i => (i.buildType == Build.BuildTypeStyle.store || i.buildType == Build.BuildTypeStyle.service)).Count;
+        // The divisor is the sum of the weights, 6 plus the number of stores and services, and
+        // percentages are truncated. With none, each weight-1 category gets 16; one store makes its
+        // category 2 of 7 (28) and the rest 14.
+        int sum = 6 + builds.FindAll(i => (i.buildType == Build.BuildTypeStyle.store || i.buildType == Build.BuildTypeStyle.service)).Count;
 
         ProportionValue prop = new ProportionValue();
         

@@ -57,6 +57,10 @@ public class EventManager : MonoBehaviour
 					return i.buildType == Build.BuildTypeStyle.store && i.buildStatus == Build.BuildStatusType.ready;
 				}
 			);
+			// No incident when no store is ready.
+			if (storesT.Count == 0) {
+				return;
+			}
 
 			//get random build
 			Build storeT = storesT[ Random.Range (0, storesT.Count) ];

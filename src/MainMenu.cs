@@ -86,8 +86,14 @@ public class MainMenu : MonoBehaviour
 				_saveManager.saveListData = new SaveListStatement ();
 				_saveManager.saveListData.saves = new SaveListStatement.SaveItem[1];
 				_saveManager.saveListData.saves [0].profile = MainGame.profileSave;
-				_saveManager.callSaveList ();
 			}
+			// The slot shows the new game's date and money.
+			SaveListStatement.SaveItem[] saves = _saveManager.saveListData.saves;
+			saves [MainGame.slotSaving].day = TimerManager.day;
+			saves [MainGame.slotSaving].month = TimerManager.month;
+			saves [MainGame.slotSaving].year = TimerManager.year;
+			saves [MainGame.slotSaving].money = MainGame.globalMoney;
+			_saveManager.callSaveList ();
 			Application.LoadLevel (2);
 		}
 

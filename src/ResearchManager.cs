@@ -256,7 +256,8 @@ public class ResearchManager : MonoBehaviour
 	public void simulateLending (int key)
 	{	
 		// The due date is 30 days ahead. With day 20 and a 30-day month it becomes day 20 of the
-		// next month, and December wraps to month 1.
+		// next month, and December wraps to month 1. The due day is at most the length of its
+		// month: a loan taken on 31 January 2016 falls due on 29 February.
 		lendingDayPay = TimerManager.day + 30;
 		lendingMonthPay = TimerManager.month;
 		if (lendingDayPay > TimerManager.endMonth()) {
@@ -265,6 +266,7 @@ public class ResearchManager : MonoBehaviour
 			if (lendingMonthPay > 12) {
 				lendingMonthPay = 1;
 			}
+			lendingDayPay = System.Math.Min (lendingDayPay, System.DateTime.DaysInMonth (TimerManager.year, lendingMonthPay));
 		}
 		cacheLandingOption = key;
 	}

@@ -163,11 +163,10 @@ public class SaveManager : MonoBehaviour
                                 // timeToEnd is kept as text and read back as a float, then rounded
                                 // to whole seconds. Only in-progress entries (status 0) read it.
                                 n.timeToComplete = Mathf.RoundToInt(Convert.ToSingle(saveData.researches[i].timeToEnd));
-                                // The saved timeToStart is negated so that Time.time - timeStarted
-                                // already counts the seconds run before saving. For the save
-                                // example (total 100, 30 elapsed), this load sets timeToComplete
-                                // to 70 and timeStarted to -30.
-                                n.timeStarted = saveData.researches[i].timeToStart * -1f;
+                                // timeToComplete is now the seconds left, so the research counts
+                                // from the restore. For the save example (total 100, 30 elapsed),
+                                // this load sets timeToComplete to 70 and timeStarted to now.
+                                n.timeStarted = Time.time;
                                 _researchManager.startResearchInitial(n);
                             }else{
                                 _researchManager.researches.Add(n);

@@ -12,12 +12,10 @@ public class UserInterface : MonoBehaviour
 		public delegate void confirmClick ();
 		public event confirmClick clickedConfirm;
 		public string text;
-		public int type;
 
 		public Alert (string text, int type)
 		{
 			this.text = text;
-			this.type = type;
 		}
 
 		public void confirm ()
@@ -35,6 +33,8 @@ public class UserInterface : MonoBehaviour
 	private List<Alert> alerts = new List<Alert> ();
 	private List<string> chats = new List<string> ();
 	private bool showBuildPanel;
+	// The frame in which the build panel or an alert appeared: its buttons ignore that frame's press.
+	private int shownFrame = -1;
 	private Rect rectBuildPanel;
 	private Rect rectAlert;
 
@@ -78,6 +78,7 @@ public class UserInterface : MonoBehaviour
 	public void addAlert (Alert alert)
 	{
 		alerts.Add (alert);
+		shownFrame = Time.frameCount;
 	}
 
 	public void addChatWarning (string text, int type)
@@ -114,6 +115,7 @@ public class UserInterface : MonoBehaviour
 	public void buildOnSelectedEvent ()
 	{
 		showBuildPanel = true;
+		shownFrame = Time.frameCount;
 	}
 
 	private bool buildPanelOpen ()
@@ -144,6 +146,7 @@ public class UserInterface : MonoBehaviour
 		if (alerts.Count > 0) {
 			Alert alert = alerts [0];
 			GUI.Box (rectAlert, alert.text);
+			GUI.enabled = Time.frameCount != shownFrame;
 			if (GUI.Button (new Rect (rectAlert.x + eW (60), rectAlert.y + eH (140), eW (150), eH (40)), locale.menus.general.yes)) {
 				alerts.Remove (alert);
 				alert.confirm ();
@@ -151,6 +154,7 @@ public class UserInterface : MonoBehaviour
 			if (GUI.Button (new Rect (rectAlert.x + eW (290), rectAlert.y + eH (140), eW (150), eH (40)), locale.menus.general.no)) {
 				alerts.Remove (alert);
 			}
+			GUI.enabled = true;
 		}
 	}
 
@@ -179,7 +183,7 @@ public class UserInterface : MonoBehaviour
 				buildButton (column++, store, locale.general.builds.stores [store.properties.id]);
 			}
 			foreach (Build environment in _constructManager.environment) {
-				buildButton (column++, environment, locale.general.builds.environments [environment.properties.id]);
+				buildButton (column++, environment, locale.general.builds.stores [environment.properties.id]);
 			}
 			foreach (Build service in _constructManager.services) {
 				buildButton (column++, service, locale.general.builds.stores [service.properties.id]);
@@ -245,13 +249,12 @@ public class UserInterface : MonoBehaviour
 	{
 		Build build = _buildManager.buildSelected;
 		Rect r = rectBuildPanel;
-		GUI.enabled = alerts.Count == 0;
+		GUI.enabled = alerts.Count == 0 && Time.frameCount != shownFrame;
 
-		string name = build.buildType == Build.BuildTypeStyle.environment ? locale.general.builds.environments [build.properties.id] : locale.general.builds.stores [build.properties.id];
-		GUI.Box (r, name + " - " + locale.general.buildstatus [(int)build.buildStatus]);
+		GUI.Box (r, locale.general.builds.stores [build.properties.id] + " - " + locale.general.buildstatus [(int)build.buildStatus]);
 
 		if (build.buildType != Build.BuildTypeStyle.environment) {
-			GUI.Label (new Rect (r.x + eW (10), r.y + eH (25), eW (270), eH (25)), locale.menus.general.employees + ": " + build.employeesHided + "  " + locale.menus.general.stock + ": " + build.stock + "  " + locale.general.money_symbol + build.vault);
+			GUI.Label (new Rect (r.x + eW (10), r.y + eH (25), eW (270), eH (25)), locale.menus.general.employees + ": " + build.employeesHided + "  " + locale.menus.general.stock + ": " + build.stock + "  " + locale.general.money_symbol + build.vault + "  " + locale.menus.general.conservation + ": " + build.conservation);
 			if (GUI.Button (new Rect (r.x + eW (10), r.y + eH (55), eW (270), eH (28)), build.isCollecting ? locale.menus.build_mode.collecting : locale.menus.build_mode.collect)) {
 				build.callCollectStart (collectTime);
 			}
@@ -265,8 +268,11 @@ public class UserInterface : MonoBehaviour
 				build.employeesHided--;
 				_buildManager.firedEmployeesInWeek++;
 			}
+			if (GUI.Button (new Rect (r.x + eW (10), r.y + eH (187), eW (270), eH (28)), build.buildStatus == Build.BuildStatusType.reform ? locale.menus.build_mode.reforming : locale.menus.build_mode.reform) && build.buildStatus == Build.BuildStatusType.ready) {
+				build.callToReformInStart ();
+			}
 		}
-		if (GUI.Button (new Rect (r.x + eW (10), r.y + eH (210), eW (270), eH (28)), locale.menus.boxes.exit_menu)) {
+		if (GUI.Button (new Rect (r.x + eW (10), r.y + eH (220), eW (270), eH (28)), locale.menus.boxes.exit_menu)) {
 			showBuildPanel = false;
 			_buildManager.deselectBuild ();
 		}

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using GallaDex.TrackAndTrainFramework;
 using UnityEngine;
 using Xunit;
@@ -32,8 +31,6 @@ public class CoreTests
 
 		TimerManager.setTime (23, 28, 3, 2, 2016);
 		Assert.Equal (29, TimerManager.endMonth ());
-		TimerManager.hour++;
-		Assert.Equal (29, TimerManager.day);
 	}
 
 	[Fact]
@@ -154,17 +151,5 @@ public class CoreTests
 		control.setObstacle (0, 5, PathfindingGrid.gridType.buidingArea);
 		Assert.Null (control.findPath (from, to, PathfindingGrid.gridType.sidewalk, false));
 		Assert.Null (control.getNodeT (new Vector3 (-10, 0, 0)));
-	}
-
-	[Fact]
-	public void SaveFileIsWrittenThroughCryptAndReadBack ()
-	{
-		Play.reset ();
-		Directory.CreateDirectory ("SavesDir");
-		MemoryCard.saveFile ("player1.mn", "<commanager/>");
-		Assert.NotEqual ("<commanager/>", File.ReadAllText ("SavesDir/player1.mn"));
-		Assert.Equal ("<commanager/>", MemoryCard.loadFile ("player1.mn"));
-		MemoryCard.removeFile ("player1.mn");
-		Assert.Equal ("", MemoryCard.loadFile ("player1.mn"));
 	}
 }

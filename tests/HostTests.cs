@@ -53,9 +53,12 @@ public class HostTests
 		Program.wait (0.2f);
 		Play.clickText ("New game");
 		Build bakery = Play.place ("Bakery", 3, 3);
+		ResearchManager research = Play.get<ResearchManager> ();
+		research.startResearch (research.precreated [2]);
 		Program.wait (16);
 		Play.closeAlerts ();
 		Build bar = Play.place ("Bar", 6, 8);
+		Play.place ("Tree", 9, 9);
 		// Closed, so no shopper changes the vault or the stock.
 		bakery.isOpen = false;
 		bakery.set (7, 120, 1, 2, 3, 80, 1, 2, 300, 900);
@@ -63,8 +66,6 @@ public class HostTests
 		bakery.callRestockStart ();
 		bakery.callHideEmployeeStart ();
 
-		ResearchManager research = Play.get<ResearchManager> ();
-		research.startResearch (research.precreated [2]);
 		research.researches.Add (research.precreated [0]);
 		research.getSomeValue (1);
 		BuildManager manager = Play.get<BuildManager> ();
@@ -80,6 +81,8 @@ public class HostTests
 
 		Play.get<GameManager> ().saveCall ();
 		Program.wait (0.2f);
+		Assert.DoesNotContain ("commanager", File.ReadAllText ("SavesDir/player1.mn"));
+		float researchLeft = System.Convert.ToSingle (Play.get<SaveManager> ().saveData.researches [0].timeToEnd);
 
 		Play.restart ();
 		Program.start ();
@@ -90,7 +93,7 @@ public class HostTests
 		Assert.Equal (money, MainGame.globalMoney);
 		Assert.Equal (new[] { 15, 12, 4, 3, 2016 }, new[] { TimerManager.hour, TimerManager.day, TimerManager.weekday, TimerManager.month, TimerManager.year });
 		manager = Play.get<BuildManager> ();
-		Assert.Equal (new[] { 2, 33, 4500 }, new[] { manager.firedEmployeesInWeek, manager.weekJuros, manager.creditsBank });
+		Assert.Equal (new[] { 2, 33, 4600 }, new[] { manager.firedEmployeesInWeek, manager.weekJuros, manager.creditsBank });
 		Assert.Equal (14, Play.get<EventManager> ().nextDayToEvent);
 		Assert.False (Play.get<EventManager> ().waitForSetDay);
 		research = Play.get<ResearchManager> ();
@@ -101,7 +104,7 @@ public class HostTests
 		Assert.Contains (0, research.listCompletedMissons);
 		Assert.Contains (1, research.listShowMissons);
 
-		Assert.Equal (2, manager.builds.Count);
+		Assert.Equal (new[] { "Bakery", "Bar", "Tree" }, manager.builds.Select (b => b.name).OrderBy (n => n));
 		bakery = manager.builds.Find (b => b.properties.id == 0);
 		bar = manager.builds.Find (b => b.properties.id == 2);
 		Assert.Equal (Build.BuildStatusType.ready, bakery.buildStatus);
@@ -114,6 +117,11 @@ public class HostTests
 		Assert.Same (bakery, Play.cell (3, 4).buildReference);
 		Assert.Equal (PathfindingGrid.gridType.buidingArea, Play.cell (3, 3).type);
 		Assert.Equal (2, bar.gridOcupation.Count);
+
+		// A research restored and saved again at once keeps its seconds left.
+		Play.get<GameManager> ().saveCall ();
+		Program.wait (0.2f);
+		Assert.InRange (System.Convert.ToSingle (Play.get<SaveManager> ().saveData.researches [0].timeToEnd), researchLeft - 1, researchLeft + 0.5f);
 
 		bakery.isOpen = false;
 		Program.wait (31);
@@ -162,16 +170,16 @@ public class HostTests
 	public void ShoppersWalkToTheStoreBuyAndLeave ()
 	{
 		Play.game ();
-		BuildManager manager = Play.get<BuildManager> ();
-		Build bakery = Play.ready (Play.get<ConstructManager> ().stores [0], 3, 3);
+		// A library alone: culture, the last category, is drawn too.
+		Build library = Play.ready (Play.get<ConstructManager> ().stores [6], 3, 3);
 		int most = 0;
 		for (int i = 0; i < 240; i++) {
 			Program.wait (1);
-			most = Mathf.Max (most, bakery.clients_inside.Count);
+			most = Mathf.Max (most, library.clients_inside.Count);
 		}
-		Assert.True (bakery.TotalSales > 0);
-		Assert.Equal ((20 - bakery.stock) * 10, bakery.TotalSales);
-		Assert.InRange (most, 1, bakery.properties.capacity);
+		Assert.True (library.TotalSales > 0);
+		Assert.Equal ((20 - library.stock) * 10, library.TotalSales);
+		Assert.InRange (most, 1, library.properties.capacity);
 		// Shoppers back in the pool are disabled and parked.
 		Assert.Contains (Object.FindObjectsOfType<Person> (), p => !p.enabled && p.transform.position == BuildManager.stackPosition);
 		// The walkers of the PersonsManager come on top of the pool of 180.
@@ -260,15 +268,13 @@ public class HostTests
 	}
 
 	[Fact]
-	public void DailyInterestAgentsIncidentsAndHolidayWarning ()
+	public void DailyInterestAgentsAndHolidayWarning ()
 	{
 		Play.game ();
 		BuildManager manager = Play.get<BuildManager> ();
 		EventManager events = Play.get<EventManager> ();
 		ConstructManager construct = Play.get<ConstructManager> ();
-		Build bakery = Play.ready (construct.stores [0], 3, 3);
-		Build bar = Play.ready (construct.stores [2], 5, 3);
-		for (int x = 7; x < 13; x += 2) {
+		for (int x = 3; x < 13; x += 2) {
 			Play.ready (construct.stores [1], x, 3);
 		}
 
@@ -286,20 +292,6 @@ public class HostTests
 		Program.wait (40);
 		Assert.Equal (1, manager.agentsInWeek);
 
-		// The incident of the chosen day: a thief at night takes the vault, a fire by day.
-		events.thisDayHaveEvent = true;
-		events.hourToEvent = 3;
-		manager.builds.ForEach (b => b.vault = 100);
-		TimerManager.setTime (2, 21, 6, 12, 2016);
-		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
-		Assert.Equal (1, manager.builds.Count (b => b.vault == 0));
-		Assert.NotNull (Object.FindObjectsOfType<Npcs> ().FirstOrDefault (n => n.tag == "trief"));
-		events.hourToEvent = 10;
-		manager.builds.ForEach (b => b.conservation = 30);
-		TimerManager.setTime (9, 21, 6, 12, 2016);
-		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
-		Assert.Equal (1, manager.builds.Count (b => b.conservation == 0));
-
 		// Five agent visits let the competition build its house on weekday 2.
 		manager.agentsInWeek = 5;
 		TimerManager.setTime (23, 21, 1, 12, 2016);
@@ -307,6 +299,67 @@ public class HostTests
 		Assert.Contains (manager.builds, b => b.properties.id == 22);
 		Assert.Same (manager.builds.Find (b => b.properties.id == 22), Play.cell (18, 7).buildReference);
 		Assert.Equal (0, manager.agentsInWeek);
+		Assert.DoesNotContain ("Exception", Play.output.ToString ());
+	}
+
+	[Fact]
+	public void ClockGoesOnPastTheIncidentHourWithNoReadyStore ()
+	{
+		Play.game ();
+		Build tree = Play.get<ConstructManager> ().environment [0];
+		Play.ready (tree, 3, 3);
+		Play.ready (tree, 5, 3);
+		EventManager events = Play.get<EventManager> ();
+		events.thisDayHaveEvent = true;
+		events.hourToEvent = 10;
+		TimerManager.setTime (9, 4, 2, 1, 2016);
+		Program.wait (2 * TimerManager.secondEquivalenceHour + 0.1f);
+		Assert.Equal (11, TimerManager.hour);
+	}
+
+	[Fact]
+	public void WearFireReformAndInvestigation ()
+	{
+		Play.game ();
+		EventManager events = Play.get<EventManager> ();
+		Build bakery = Play.ready (Play.get<ConstructManager> ().stores [0], 3, 3);
+
+		// Each sale wears the store by one point.
+		bakery.conservation = 37;
+		for (int i = 0; i < 300 && bakery.conservation > 35; i++) {
+			Program.wait (1);
+		}
+		Assert.Equal (37 - (20 - bakery.stock), bakery.conservation);
+		// No stock, so no sale changes the conservation or the vault from here on.
+		bakery.stock = 0;
+		int worn = bakery.conservation;
+
+		// The incident by day sets the worn store on fire.
+		events.thisDayHaveEvent = true;
+		events.hourToEvent = 10;
+		TimerManager.setTime (9, 4, 2, 1, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		Assert.Equal (Mathf.Max (0, worn - 30), bakery.conservation);
+
+		Play.clickWorld (bakery.transform.position);
+		Play.clickText ("Reform");
+		Assert.NotNull (Play.drawn ("Bakery - Under reform"));
+		Assert.NotNull (Play.drawn ("Reforming..."));
+		Program.wait (20.1f);
+		Assert.Equal (100, bakery.conservation);
+		Assert.NotNull (Play.drawn ("Bakery - Open"));
+
+		// A thief at night takes the vault and the store is investigated.
+		bakery.vault = 100;
+		events.thisDayHaveEvent = true;
+		events.hourToEvent = 3;
+		TimerManager.setTime (2, 5, 3, 1, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		Assert.True (bakery.vault < 100);
+		Assert.NotNull (Object.FindObjectsOfType<Npcs> ().FirstOrDefault (n => n.tag == "trief"));
+		Assert.NotNull (Play.drawn ("Bakery - Under investigation"));
+		Program.wait (20);
+		Assert.NotNull (Play.drawn ("Bakery - Open"));
 		Assert.DoesNotContain ("Exception", Play.output.ToString ());
 	}
 
@@ -325,6 +378,8 @@ public class HostTests
 
 		Play.place ("Bar", 6, 3);
 		Assert.Equal (5500 - 1500, MainGame.globalMoney);
+		Play.place ("Drugstore", 9, 3);
+		Assert.True (Steamworks.SteamUserStats.GetAchievement ("ACH_BUILD_DRUGSTORE", out achieved) && achieved);
 
 		MainGame.globalMoney = 10500;
 		Assert.Equal (11500, MainGame.globalMoney);

@@ -82,6 +82,16 @@ public class InterfaceTests
 		shopper.Initialize (Play.cell (15, 4).transform.position);
 		Play.clickWorld (shopper.transform.position);
 		Assert.Same (shopper, manager.peopleSelected);
+
+		// A build clicked where its panel's close button will be: the panel opens and stays open.
+		Build tree = Play.place ("Tree", 18, 8);
+		Vector2 p = Play.pixel (tree.transform.position);
+		Assert.True (Play.drawn ("Close").rect.Contains (p));
+		Play.clickText ("Close");
+		Program.click (p.x, p.y);
+		Assert.Same (tree, manager.buildSelected);
+		Play.clickText ("Close");
+		Assert.Null (manager.buildSelected);
 	}
 
 	[Fact]
@@ -154,6 +164,23 @@ public class InterfaceTests
 		Assert.NotNull (Play.drawn ("demo"));
 		Play.clickText ("Yes");
 		Assert.Contains ("url: https://play.google.com/store/apps/details?id=APP_ID_PLACEHOLDER", Play.output.ToString ());
+	}
+
+	[Fact]
+	public void LoanTakenOnTheLastDayOfJanuaryIsRepaid ()
+	{
+		Play.game ();
+		ResearchManager research = Play.get<ResearchManager> ();
+		TimerManager.setTime (10, 31, 1, 1, 2016);
+		Play.clickText ("bank $1000");
+		Assert.NotNull (Play.drawn ("bank: $1000, due on 29 February"));
+		Play.clickText ("Yes");
+		Assert.True (research.lendingCollected);
+
+		TimerManager.setTime (23, 28, 1, 2, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		Assert.False (research.lendingCollected);
+		Assert.Equal (7500 - 1050, MainGame.globalMoney);
 	}
 
 	[Fact]

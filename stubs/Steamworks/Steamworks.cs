@@ -42,16 +42,12 @@ namespace Steamworks
         public uint m_nMaxProgress;
     }
 
-    // Keeps the delegate; nothing dispatches since no client runs.
+    // Nothing dispatches since no client runs.
     public class Callback<T>
     {
         public delegate void DispatchDelegate(T param);
 
-        readonly DispatchDelegate func;
-
-        Callback(DispatchDelegate func) { this.func = func; }
-
-        public static Callback<T> Create(DispatchDelegate func) { return new Callback<T>(func); }
+        public static Callback<T> Create(DispatchDelegate func) { return new Callback<T>(); }
     }
 
     public static class SteamUtils
@@ -79,7 +75,7 @@ namespace Steamworks
             return true;
         }
 
-        public static string GetAchievementDisplayAttribute(string name, string key) { return key == "name" ? name : ""; }
+        public static string GetAchievementDisplayAttribute(string name, string key) { return ""; }
 
         public static bool SetStat(string name, int data)
         {

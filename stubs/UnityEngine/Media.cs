@@ -54,7 +54,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public float volume = 1f;
-        public AudioClip clip;
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {

@@ -26,7 +26,8 @@ namespace UnityEngine
     {
     }
 
-    // Axis-aligned: rotation is ignored.
+    // Turned with its transform; a ray tests the axis-aligned box that holds the turned one, which
+    // is the box itself for turns of 90 degrees.
     public class BoxCollider : Collider
     {
         public Vector3 center;
@@ -56,8 +57,14 @@ namespace UnityEngine
                 if (!(c is BoxCollider box) || box.destroyed) continue;
                 GameObject go = box.gameObject;
                 if (go.destroyed || !go.activeInHierarchy || Engine.IsPrefab(go) || ((1 << go.layer) & layerMask) == 0) continue;
-                Vector3 centre = box.transform.position + box.center;
-                Vector3 half = new Vector3(Math.Abs(box.size.x), Math.Abs(box.size.y), Math.Abs(box.size.z)) * 0.5f;
+                Quaternion turn = box.transform.rotation;
+                Vector3 centre = box.transform.position + turn * box.center;
+                Vector3 half = Vector3.zero;
+                foreach (Vector3 edge in new[] { new Vector3(box.size.x, 0, 0), new Vector3(0, box.size.y, 0), new Vector3(0, 0, box.size.z) })
+                {
+                    Vector3 e = turn * edge * 0.5f;
+                    half += new Vector3(Math.Abs(e.x), Math.Abs(e.y), Math.Abs(e.z));
+                }
                 if (!Slab(origin, dir, centre - half, centre + half, out float t) || t > maxDistance) continue;
                 if (found && t >= hitInfo.distance) continue;
                 hitInfo = new RaycastHit { collider = box, distance = t, point = origin + dir * t };
@@ -92,7 +99,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         // The Camera on the first active object tagged "MainCamera".

@@ -14,7 +14,17 @@ namespace UnityEngine.UI
         void OnGUI() { if (GetComponent<Button>() == null) GUI.Label(rect, text); }
     }
 
-    public class Button : MonoBehaviour
+    // A control ignores the press of the frame in which it was shown.
+    public class Selectable : MonoBehaviour
+    {
+        int shownFrame = -1;
+
+        void OnEnable() { shownFrame = Time.frameCount; }
+
+        protected bool Pressed(Rect rect, string text) { return GUI.Button(rect, text) && Time.frameCount != shownFrame; }
+    }
+
+    public class Button : Selectable
     {
         public class ButtonClickedEvent : UnityEvent { }
 
@@ -24,11 +34,11 @@ namespace UnityEngine.UI
         void OnGUI()
         {
             Text label = GetComponent<Text>();
-            if (GUI.Button(rect, label != null ? label.text : gameObject.name)) onClick.Invoke();
+            if (Pressed(rect, label != null ? label.text : gameObject.name)) onClick.Invoke();
         }
     }
 
-    public class Toggle : MonoBehaviour
+    public class Toggle : Selectable
     {
         public class ToggleEvent : UnityEvent<bool> { }
 
@@ -49,11 +59,11 @@ namespace UnityEngine.UI
 
         void OnGUI()
         {
-            if (GUI.Button(rect, (isOn ? "[x] " : "[ ] ") + gameObject.name)) isOn = !isOn;
+            if (Pressed(rect, (isOn ? "[x] " : "[ ] ") + gameObject.name)) isOn = !isOn;
         }
     }
 
-    public class Dropdown : MonoBehaviour
+    public class Dropdown : Selectable
     {
         [Serializable]
         public class OptionData
@@ -96,7 +106,7 @@ namespace UnityEngine.UI
             for (int i = 0; i < shown.Length; i++)
             {
                 var r = new Rect(rect.x, rect.y + rect.height * (i + 1), rect.width, rect.height);
-                if (GUI.Button(r, shown[i].text)) value = i;
+                if (Pressed(r, shown[i].text)) value = i;
             }
         }
     }
