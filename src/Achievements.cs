@@ -132,11 +132,10 @@ public class Achievements : MonoBehaviour {
     }
     public void UnlockAchievement( Achievement achievementID ) {
         for ( int i = 0; i < m_Achievements.Length; i++ ) {
-            // The local m_bAchieved flag turns repeat unlocks into no-ops; it is refreshed from
-            // the store whenever stats arrive.
+            // The local m_bAchieved flag turns repeat unlocks into no-ops; it is set only when the
+            // store takes the unlock, and refreshed from the store whenever stats arrive.
             if ( m_Achievements[ i ].m_eAchievementID == achievementID && !m_Achievements[ i ].m_bAchieved ) {
-                m_Achievements[ i ].m_bAchieved = true;
-                SteamUserStats.SetAchievement( achievementID.ToString() );
+                m_Achievements[ i ].m_bAchieved = SteamUserStats.SetAchievement( achievementID.ToString() );
                 // Each achievement also sets its own stat to 1, using the lowercase stats name
                 // rather than the enum name.
                 SteamUserStats.SetStat( m_Achievements[ i ].m_statsName, 1 );

@@ -104,7 +104,7 @@ public class BuildManager : MonoBehaviour {
     /// by 0.2 while it is above 0.8: 2.0 reaches about 0.8 after six builds.
     /// </summary>
     private float frequencePerHour = 2.0f;
-    private int buildToDestroyAndSell;
+    private Build buildToDestroyAndSell;
     /// <summary>
     /// Kept as a field so spawnerEvent can size its burst from the last promotion count; holiday
     /// bursts reuse whatever value was last set.
@@ -488,8 +488,8 @@ public class BuildManager : MonoBehaviour {
             // The price shown is cost + 2000, the same amount sellAndDestroyBuild pays.
             m.Replace("{valor}", (f.properties.cost+2000).ToString());
 
-            // The confirm callback reads builds at this stored index.
-            buildToDestroyAndSell = idx;
+            // The confirm callback sells this build, wherever it then stands in builds.
+            buildToDestroyAndSell = f;
 
             UserInterface.Alert alt = new UserInterface.Alert(m.ToString(), (int)4);
             alt.clickedConfirm += new UserInterface.Alert.confirmClick(sellAndDestroyBuild);
@@ -498,8 +498,8 @@ public class BuildManager : MonoBehaviour {
     }
    
     public void sellAndDestroyBuild() {
-        MainGame.globalMoney += builds[buildToDestroyAndSell].properties.cost + 2000;
-        builds[buildToDestroyAndSell].destroyBuildSelling();
+        MainGame.globalMoney += buildToDestroyAndSell.properties.cost + 2000;
+        buildToDestroyAndSell.destroyBuildSelling();
     }
 
 

@@ -12,6 +12,7 @@ public class CameraControl : MonoBehaviour
 	private GameManager.InputStyleType _inputType;
 	private Vector2 posStarted;
 	private Vector3 positionOfMe;
+	private bool startMissed;
 	private bool cancelCameraMovement;
 
 	public float scrollSpeed = 5f;
@@ -127,8 +128,11 @@ public class CameraControl : MonoBehaviour
 					Ray ray = GetComponent<Camera> ().ScreenPointToRay (new Vector3 (posStarted.x, posStarted.y, 0));
 					if (Physics.Raycast (ray, out hit, 100, layerToWalk)) {
 						positionOfMe = hit.point;
+						startMissed = false;
 					} else {
-						// A missed ground ray keeps positionOfMe from the previous touch.
+						// A missed ground ray leaves the start to the first ground point the drag
+						// reaches.
+						startMissed = true;
 						return;
 					}
 				}
@@ -153,6 +157,10 @@ public class CameraControl : MonoBehaviour
 							Ray ray = GetComponent<Camera> ().ScreenPointToRay (new Vector3 (touchPass.position.x, touchPass.position.y, 0));
 							if (Physics.Raycast (ray, out hit, 100, layerToWalk)) {
 								dist = hit.point;
+								if (startMissed) {
+									positionOfMe = dist;
+									startMissed = false;
+								}
 							}  else {
 								return;
 							}

@@ -89,7 +89,7 @@ public class EventManager : MonoBehaviour
 					runTriefRun ();
 				}
 			//night between 20:00 hr and 22:00 hr
-			} else if (hourToEvent >= 20 && hourToEvent < 22) {
+			} else if (hourToEvent >= 20 && hourToEvent <= 22) {
 				if (storeT.vault > 0 && storeT.localSecurity < 1) {
 					storeT.startTrief ();
 					if (storeT.sideWalk != null) {

@@ -11,9 +11,14 @@ public class MemoryCard
 		return Application.dataPath + "/SavesDir/" + name;
 	}
 
+	// A failed write is reported as the UnityException that the callers catch.
 	public static void saveFile (string name, string text)
 	{
-		File.WriteAllText (path (name), Crypt.Encrypt (text));
+		try {
+			File.WriteAllText (path (name), Crypt.Encrypt (text));
+		} catch (System.Exception e) when (e is IOException || e is System.UnauthorizedAccessException) {
+			throw new UnityException (e.Message);
+		}
 	}
 
 	// Gives an empty text when there is no such file.

@@ -147,11 +147,13 @@ public class Npcs : MonoBehaviour {
         moveNextNode = 0;
         Vector2 getTarget = Vector2.zero;
         bool canFind = false;
+        // With no way more than 10 grid units away, the first draw is taken.
+        bool noneFar = Array.TrueForAll( _buildManager.peopleWays, w => Vector2.Distance( new Vector2( myGridPos.x, myGridPos.y ), w ) <= 10 );
         while(!canFind) {
-            getTarget = _buildManager.peopleWays[ UnityEngine.Random.Range( 0, _buildManager.peopleWays.Length - 1 ) ];
+            getTarget = _buildManager.peopleWays[ UnityEngine.Random.Range( 0, _buildManager.peopleWays.Length ) ];
             // The distance is measured from the grid node taken in Awake, not from the current
             // position; draws repeat until a way lies more than 10 grid units away.
-            if ( Vector2.Distance( new Vector2( myGridPos.x, myGridPos.y ), getTarget ) > 10 ) {
+            if ( noneFar || Vector2.Distance( new Vector2( myGridPos.x, myGridPos.y ), getTarget ) > 10 ) {
                 canFind = true;
             }
         }

@@ -212,7 +212,7 @@ public class Person : MonoBehaviour {
         // Setting buy here makes arrival at the exit despawn the person instead of offering a
         // store.
         buy = true;
-        Vector2 getTarget = _buildManager.peopleWays[UnityEngine.Random.Range(0, _buildManager.peopleWays.Length-1)];
+        Vector2 getTarget = _buildManager.peopleWays[UnityEngine.Random.Range(0, _buildManager.peopleWays.Length)];
         settingTarget( (int)getTarget.x, (int)getTarget.y );
     }
 
@@ -247,6 +247,8 @@ public class Person : MonoBehaviour {
 		if( targetWay != null && targetWay.Count>0) {
 			found = true;
 			moveNextNode = 0;
+		} else {
+			found = false;
 		}
 	}
 }

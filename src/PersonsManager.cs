@@ -37,6 +37,7 @@ public class PersonsManager : MonoBehaviour
 		// The node's height is replaced so walkers stand at yStart.
 		pos.y = yStart;
 		Transform p = Instantiate (persons [Random.Range (0, persons.Length)], pos, Quaternion.identity) as Transform;
+		p.GetComponent<Person> ().Initialize (pos);
 		p.GetComponent<Person> ().settingTarget (way.endPosX, way.endPosY);
 		
 		SendMessage ("aleatoryCar");

@@ -220,7 +220,7 @@ public class SaveManager : MonoBehaviour
                                 buildClone.sideWalk = sideWalk;
                                 sideWalk.buildReference=buildClone;
                             }
-                            for (int g=0; g < saveData.builds[i].grids.Length; g++)
+                            for (int g=0; saveData.builds[i].grids != null && g < saveData.builds[i].grids.Length; g++)
                             {
                                 PathfindingGrid grid = _pathControl.getNodeGrid(saveData.builds[i].grids[g].x, saveData.builds[i].grids[g].y);
                                 buildClone.gridOcupation.Add(grid);
@@ -352,8 +352,8 @@ public class SaveManager : MonoBehaviour
     
 	public void callSaveList()
 	{
-        // Each flag blocks a second write while one is running. It is cleared only after the file
-        // write returns.
+        // Each flag blocks a second write while one is running. It is cleared once the file write
+        // returns or fails.
         if(savingSaveList)
             return;
 
@@ -386,6 +386,7 @@ public class SaveManager : MonoBehaviour
 			savingSaveList = false;
         }catch (UnityException e)
         {
+            savingSaveList = false;
             Debug.Log("Save error: "+e.Message);
         }        
 		yield return null;
@@ -420,6 +421,7 @@ public class SaveManager : MonoBehaviour
 			savingConfig = false;
         }catch (UnityException e)
         {
+            savingConfig = false;
             Debug.Log("Save error: "+e.Message);
         }        
         yield return null;
@@ -597,6 +599,7 @@ public class SaveManager : MonoBehaviour
 			_userInterface.addChatWarning(MainGame.locale.gameplay.menus.general.game_save, 0);
         }catch (UnityException e)
         {
+            saving = false;
             Debug.Log("Save error: "+e.Message);
         }
         yield return null; 

@@ -107,7 +107,7 @@ public class UI_Menu_ResolutionAndQuality : MonoBehaviour {
                 oldIsFullscreen = Screen.fullScreen;
 
                 // A value of true means windowed, hence the negation for the fullscreen argument.
-                Screen.SetResolution(Screen.currentResolution.width, Screen.currentResolution.height, !value);
+                Screen.SetResolution(Screen.width, Screen.height, !value);
 
                 localMainMenu.Awake();
             });

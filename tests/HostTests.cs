@@ -37,6 +37,17 @@ public class HostTests
 		Assert.True (File.Exists ("SavesDir/player1.mn"));
 		Assert.NotNull (Play.drawn ("Game saved."));
 
+		// A save that could not be written does not hold up the next one.
+		File.Delete ("SavesDir/player1.mn");
+		Directory.CreateDirectory ("SavesDir/player1.mn");
+		Play.get<GameManager> ().saveCall ();
+		Program.wait (0.2f);
+		Assert.Contains ("Save error", Play.output.ToString ());
+		Directory.Delete ("SavesDir/player1.mn");
+		Play.get<GameManager> ().saveCall ();
+		Program.wait (0.2f);
+		Assert.True (File.Exists ("SavesDir/player1.mn"));
+
 		File.Delete ("SavesDir/player1.mn");
 		Play.get<SaveManager> ().saving = true;
 		TimerManager.setTime (19, 1, 2, 1, 2016);
@@ -71,6 +82,8 @@ public class HostTests
 		BuildManager manager = Play.get<BuildManager> ();
 		manager.firedEmployeesInWeek = 2;
 		manager.weekJuros = 33;
+		// A build on no cell is saved with no grids.
+		manager.addBuildStarted (Object.Instantiate (Play.get<ConstructManager> ().environment [0], Play.cell (12, 9).transform.position, Quaternion.identity));
 		EventManager events = Play.get<EventManager> ();
 		events.nextDayToEvent = 14;
 		events.waitForSetDay = false;
@@ -89,6 +102,7 @@ public class HostTests
 		Program.wait (0.2f);
 		Assert.NotNull (Play.drawn ("Continue (12/3/2016 $" + money + ")"));
 		Play.clickText ("Continue");
+		Assert.DoesNotContain ("Exception", Play.output.ToString ());
 
 		Assert.Equal (money, MainGame.globalMoney);
 		Assert.Equal (new[] { 15, 12, 4, 3, 2016 }, new[] { TimerManager.hour, TimerManager.day, TimerManager.weekday, TimerManager.month, TimerManager.year });
@@ -104,7 +118,7 @@ public class HostTests
 		Assert.Contains (0, research.listCompletedMissons);
 		Assert.Contains (1, research.listShowMissons);
 
-		Assert.Equal (new[] { "Bakery", "Bar", "Tree" }, manager.builds.Select (b => b.name).OrderBy (n => n));
+		Assert.Equal (new[] { "Bakery", "Bar", "Tree", "Tree" }, manager.builds.Select (b => b.name).OrderBy (n => n));
 		bakery = manager.builds.Find (b => b.properties.id == 0);
 		bar = manager.builds.Find (b => b.properties.id == 2);
 		Assert.Equal (Build.BuildStatusType.ready, bakery.buildStatus);
@@ -173,8 +187,9 @@ public class HostTests
 		// A library alone: culture, the last category, is drawn too.
 		Build library = Play.ready (Play.get<ConstructManager> ().stores [6], 3, 3);
 		int most = 0;
-		for (int i = 0; i < 240; i++) {
-			Program.wait (1);
+		// Counted every frame, as a shopper may stay inside for less than a second.
+		for (int i = 0; i < 240 * 30; i++) {
+			Engine.Frame (Program.frameTime);
 			most = Mathf.Max (most, library.clients_inside.Count);
 		}
 		Assert.True (library.TotalSales > 0);
@@ -182,8 +197,19 @@ public class HostTests
 		Assert.InRange (most, 1, library.properties.capacity);
 		// Shoppers back in the pool are disabled and parked.
 		Assert.Contains (Object.FindObjectsOfType<Person> (), p => !p.enabled && p.transform.position == BuildManager.stackPosition);
-		// The walkers of the PersonsManager come on top of the pool of 180.
+		// The walkers of the PersonsManager come on top of the pool of 180, dressed.
 		Assert.True (Object.FindObjectsOfType<Person> ().Length > 180);
+		Assert.Contains (Object.FindObjectsOfType<Person> (), p => p.name == "Walker" && p.enabled && p.itemCloth [0].enabled);
+
+		// A shopper the closed library turns away, with no way out, stops where it stands.
+		PathfindingControl paths = GameObject.FindWithTag ("Pathfinding").GetComponent<PathfindingControl> ();
+		paths.setObstacle (2, 4, PathfindingGrid.gridType.buidingArea);
+		paths.setObstacle (4, 4, PathfindingGrid.gridType.buidingArea);
+		Person shopper = Play.get<BuildManager> ().getNextClientAvailable ();
+		shopper.Initialize (Play.cell (3, 4).transform.position);
+		shopper.setInterest (Build.BuildCategory.culture, Play.get<BuildManager> ());
+		library.isOpen = false;
+		Program.wait (1);
 		Assert.DoesNotContain ("Exception", Play.output.ToString ());
 	}
 
@@ -360,6 +386,14 @@ public class HostTests
 		Assert.NotNull (Play.drawn ("Bakery - Under investigation"));
 		Program.wait (20);
 		Assert.NotNull (Play.drawn ("Bakery - Open"));
+
+		// The incident falls at 22:00 too.
+		bakery.vault = 100;
+		events.thisDayHaveEvent = true;
+		events.hourToEvent = 22;
+		TimerManager.setTime (21, 6, 4, 1, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		Assert.Equal (0, bakery.vault);
 		Assert.DoesNotContain ("Exception", Play.output.ToString ());
 	}
 
@@ -424,6 +458,12 @@ public class HostTests
 		Program.touch (512, 384, TouchPhase.Began);
 		Program.touch (560, 384, TouchPhase.Moved);
 		Assert.Equal (x - 2, camera.position.x, 2);
+
+		// A drag begun off the ground follows from the first ground point it reaches.
+		Program.touch (512, 20, TouchPhase.Began);
+		Program.touch (512, 384, TouchPhase.Moved);
+		Program.touch (560, 384, TouchPhase.Moved);
+		Assert.Equal (x - 4, camera.position.x, 2);
 	}
 
 	[Fact]

@@ -92,6 +92,15 @@ public class InterfaceTests
 		Assert.Same (tree, manager.buildSelected);
 		Play.clickText ("Close");
 		Assert.Null (manager.buildSelected);
+
+		// A thief with every way near its start takes one of them.
+		manager.peopleWays = new[] { new Vector2 (10, 4), new Vector2 (12, 4) };
+		thief = Object.Instantiate (Play.get<EventManager> ().ladrao, Play.cell (11, 4).transform.position, Quaternion.identity);
+		// Run aside, so that a search for a way that never ends fails the test and does not hang it.
+		System.Threading.Thread run = new System.Threading.Thread (() => Program.wait (3)) { IsBackground = true };
+		run.Start ();
+		Assert.True (run.Join (60000));
+		Assert.True (thief == null);
 	}
 
 	[Fact]

@@ -78,8 +78,6 @@ namespace UnityEngine
             }
         }
 
-        public static Resolution currentResolution { get { return Res(width, height); } }
-
         static Resolution Res(int w, int h) { return new Resolution { width = w, height = h }; }
 
         public static void SetResolution(int width, int height, bool fullscreen)

@@ -207,6 +207,11 @@ namespace UnityEngine
             Engine.invokes.Add(new Engine.Invocation { target = this, method = methodName, due = Time.now + time });
         }
 
+        public void CancelInvoke(string methodName)
+        {
+            Engine.invokes.RemoveAll(inv => inv.target == this && inv.method == methodName);
+        }
+
         public static void print(object message) { Debug.Log(message); }
     }
 
@@ -277,5 +282,6 @@ namespace UnityEngine
 
     public class UnityException : Exception
     {
+        public UnityException(string message) : base(message) { }
     }
 }

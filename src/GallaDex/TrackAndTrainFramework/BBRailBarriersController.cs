@@ -38,7 +38,8 @@ namespace GallaDex.TrackAndTrainFramework
             barrierState = BarrierState.isDown;
 
             // Invoke finds upBarrier by name, so renaming it breaks this. The delay is 5 s with a
-            // wagon and 3 s without.
+            // wagon and 3 s without, counted from the latest call.
+            CancelInvoke("upBarrier");
             if (hasWagon)
                 Invoke("upBarrier", 5);
             else
