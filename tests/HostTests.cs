@@ -347,7 +347,6 @@ public class HostTests
 	public void WearFireReformAndInvestigation ()
 	{
 		Play.game ();
-		EventManager events = Play.get<EventManager> ();
 		Build bakery = Play.ready (Play.get<ConstructManager> ().stores [0], 3, 3);
 
 		// Each sale wears the store by one point.
@@ -361,10 +360,7 @@ public class HostTests
 		int worn = bakery.conservation;
 
 		// The incident by day sets the worn store on fire.
-		events.thisDayHaveEvent = true;
-		events.hourToEvent = 10;
-		TimerManager.setTime (9, 4, 2, 1, 2016);
-		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		incidentAt (10, 4, 2);
 		Assert.Equal (Mathf.Max (0, worn - 30), bakery.conservation);
 
 		Play.clickWorld (bakery.transform.position);
@@ -377,10 +373,7 @@ public class HostTests
 
 		// A thief at night takes the vault and the store is investigated.
 		bakery.vault = 100;
-		events.thisDayHaveEvent = true;
-		events.hourToEvent = 3;
-		TimerManager.setTime (2, 5, 3, 1, 2016);
-		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		incidentAt (3, 5, 3);
 		Assert.True (bakery.vault < 100);
 		Assert.NotNull (Object.FindObjectsOfType<Npcs> ().FirstOrDefault (n => n.tag == "trief"));
 		Assert.NotNull (Play.drawn ("Bakery - Under investigation"));
@@ -389,12 +382,19 @@ public class HostTests
 
 		// The incident falls at 22:00 too.
 		bakery.vault = 100;
-		events.thisDayHaveEvent = true;
-		events.hourToEvent = 22;
-		TimerManager.setTime (21, 6, 4, 1, 2016);
-		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
+		incidentAt (22, 6, 4);
 		Assert.Equal (0, bakery.vault);
 		Assert.DoesNotContain ("Exception", Play.output.ToString ());
+	}
+
+	// Arms the day's incident for that hour of a January 2016 day and runs the clock into it.
+	private static void incidentAt (int hour, int day, int weekday)
+	{
+		EventManager events = Play.get<EventManager> ();
+		events.thisDayHaveEvent = true;
+		events.hourToEvent = hour;
+		TimerManager.setTime (hour - 1, day, weekday, 1, 2016);
+		Program.wait (TimerManager.secondEquivalenceHour + 0.1f);
 	}
 
 	[Fact]
