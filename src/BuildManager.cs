@@ -191,7 +191,7 @@ public class BuildManager : MonoBehaviour {
 
         int s = 0;
         for (int i=0; i<clientesPoolingCache.Length; i++) {
-            clientesPoolingCache[i] = Instantiate (clients[s], stackPosition, Quaternion.identity) as Person;
+            clientesPoolingCache[i] = Instantiate (clients[s], stackPosition, Quaternion.identity);
 
             // enabled == false is the "free" mark that getNextClientAvailable looks for.
             clientesPoolingCache[i].enabled = false;
@@ -368,7 +368,7 @@ public class BuildManager : MonoBehaviour {
             int chanse = 70;
             // Matches any build that is not a daily store; one such build lifts the night spawn
             // weight from 30 to 50.
-            int daily = builds.FindIndex(i => i.properties.isDailyStore == (bool)!true);
+            int daily = builds.FindIndex(i => i.properties.isDailyStore == false);
             if (daily >= 0) chanse = 50;
 
             // Value 1 starts a spawn burst and 2 only reschedules: 30/70 or 50/50 at night, 80/20
@@ -477,7 +477,7 @@ public class BuildManager : MonoBehaviour {
         yield return new WaitForSeconds(10.0f);
 
         // Offers the first ready store that is a people build; if none is found, no offer is made.
-        int idx = builds.FindIndex(i => (i.buildType == Build.BuildTypeStyle.store && i.buildStatus == Build.BuildStatusType.ready && i.properties.isPeopleBuild == (bool)true));
+        int idx = builds.FindIndex(i => (i.buildType == Build.BuildTypeStyle.store && i.buildStatus == Build.BuildStatusType.ready && i.properties.isPeopleBuild == true));
 
         if (idx >= 0) {
             Build f = builds[idx];
@@ -491,7 +491,7 @@ public class BuildManager : MonoBehaviour {
             // The confirm callback sells this build, wherever it then stands in builds.
             buildToDestroyAndSell = f;
 
-            UserInterface.Alert alt = new UserInterface.Alert(m.ToString(), (int)4);
+            UserInterface.Alert alt = new UserInterface.Alert(m.ToString(), 4);
             alt.clickedConfirm += new UserInterface.Alert.confirmClick(sellAndDestroyBuild);
             _userInterface.addAlert(alt);
         }
@@ -563,8 +563,8 @@ public class BuildManager : MonoBehaviour {
                 && i.buildStatus == Build.BuildStatusType.ready 
                 && i.isOpen == true
                 && i.properties.category == Build.BuildCategory.food
-                && i.properties.isDailyStore == (bool)true
-                && i.properties.isPeopleBuild == (bool)true).Count;
+                && i.properties.isDailyStore == true
+                && i.properties.isPeopleBuild == true).Count;
 
                 if (eventTimes>0) {
                 _userInterface.addChatWarning(MainGame.locale.gameplay.general.chats[1], 2);
@@ -580,8 +580,8 @@ public class BuildManager : MonoBehaviour {
                 && i.buildStatus == Build.BuildStatusType.ready
                 && i.isOpen == true
                 && i.properties.category == Build.BuildCategory.drink
-                && i.properties.isDailyStore == (bool)false
-                && i.properties.isPeopleBuild == (bool)true).Count;
+                && i.properties.isDailyStore == false
+                && i.properties.isPeopleBuild == true).Count;
 
             if (eventTimes > 0) {
                 StartCoroutine("spawnerEvent", Build.BuildCategory.drink);
@@ -597,8 +597,8 @@ public class BuildManager : MonoBehaviour {
                 && i.buildStatus == Build.BuildStatusType.ready
                 && i.isOpen == true
                 && i.properties.category == Build.BuildCategory.clothing
-                && i.properties.isDailyStore == (bool)false
-                && i.properties.isPeopleBuild == (bool)true).Count;
+                && i.properties.isDailyStore == false
+                && i.properties.isPeopleBuild == true).Count;
 
             if (eventTimes > 2) {
                 StartCoroutine("spawnerEvent", Build.BuildCategory.clothing);
@@ -613,8 +613,8 @@ public class BuildManager : MonoBehaviour {
                 && i.buildStatus == Build.BuildStatusType.ready
                 && i.isOpen == true
                 && i.properties.category == Build.BuildCategory.entertainment
-                && i.properties.isDailyStore == (bool)true
-                && i.properties.isPeopleBuild == (bool)true).Count;
+                && i.properties.isDailyStore == true
+                && i.properties.isPeopleBuild == true).Count;
 
             if (eventTimes > 2) {
                 StartCoroutine("spawnerEvent", Build.BuildCategory.entertainment);
@@ -722,7 +722,7 @@ public class BuildManager : MonoBehaviour {
         ProportionValue prop = new ProportionValue();
         
         for (int i=0; i< typesWeights.Length; i++) {
-            prop.Add((int)(((float)typesWeights[i] / (float)sum)*100 ), i);
+            prop.Add((int)(((float)typesWeights[i] / sum)*100 ), i);
         }
 
         return (Build.BuildCategory)prop.ChooseByWeight();

@@ -30,7 +30,7 @@ public class CarManager : MonoBehaviour
 
 				//get start position
 				PathfindingGrid start = _pathControl.getNodeGrid ((int)bus.ways[ 0 ].start.x, (int)bus.ways[ 0 ].start.y);
-				Vehicle thisBus = Instantiate(this.bus, start.thisTransform.position, Quaternion.identity) as Vehicle;
+				Vehicle thisBus = Instantiate(this.bus, start.thisTransform.position, Quaternion.identity);
 				thisBus.vehicleWay = bus;
 
 			}

@@ -132,14 +132,14 @@ public class ConstructManager : MonoBehaviour
 				//orientation
 				for (int j = 0; j < zSize; j++) {
 					for (int x = 0; x < xSize; x++) {
-						Transform o = Instantiate (gridItem, Vector3.zero, Quaternion.identity) as Transform;
+						Transform o = Instantiate (gridItem, Vector3.zero, Quaternion.identity);
 						gridOrientation.Add (o);
 					}
 				}
 
 				//if need sidewalk
 				if (buildData.properties.needSideWalk) {
-					Transform sw = Instantiate (gridItem, Vector3.zero, Quaternion.identity) as Transform;
+					Transform sw = Instantiate (gridItem, Vector3.zero, Quaternion.identity);
 					gridOrientation.Add (sw);
 				}
 
@@ -373,9 +373,9 @@ public class ConstructManager : MonoBehaviour
 		GameObject construction;
 		//for IA test
 		if (isIAConstruction) {
-			construction = Instantiate (IAHouse.gameObject, pos, Quaternion.Euler (orientation)) as GameObject;
+			construction = Instantiate (IAHouse.gameObject, pos, Quaternion.Euler (orientation));
 		} else {
-			construction = Instantiate (_buildData.gameObject, pos, Quaternion.Euler (orientation)) as GameObject;
+			construction = Instantiate (_buildData.gameObject, pos, Quaternion.Euler (orientation));
 		}
 		Build build = construction.GetComponent<Build> ();
 

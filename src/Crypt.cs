@@ -3,7 +3,7 @@ using System.Text;
 
 public class Crypt {
 
-    static int key = (int)'z';
+    static int key = 'z';
 
     public static string Encrypt(string text) {
         return InOutConversor(text);

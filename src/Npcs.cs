@@ -161,7 +161,7 @@ public class Npcs : MonoBehaviour {
 	}
 
 	public void settingTarget( int posX, int posY) {
-		PathfindingGrid target = _pathControl.getNodeGrid( (int)posX, (int)posY);
+		PathfindingGrid target = _pathControl.getNodeGrid( posX, posY);
 		targetPos = target.thisTransform.position;
         getWayToTarget();
 	}

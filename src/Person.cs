@@ -237,7 +237,7 @@ public class Person : MonoBehaviour {
 
 
     public void settingTarget( int posX, int posY) {
-		PathfindingGrid target = _pathControl.getNodeGrid( (int)posX, (int)posY);
+		PathfindingGrid target = _pathControl.getNodeGrid( posX, posY);
 		targetPos = target.thisTransform.position;
         getWayToTarget();
 	}

@@ -36,7 +36,7 @@ public class PersonsManager : MonoBehaviour
 		Vector3 pos = _pathControl.getNodeGrid (way.startPosX, way.startPosY).transform.position;
 		// The node's height is replaced so walkers stand at yStart.
 		pos.y = yStart;
-		Transform p = Instantiate (persons [Random.Range (0, persons.Length)], pos, Quaternion.identity) as Transform;
+		Transform p = Instantiate (persons [Random.Range (0, persons.Length)], pos, Quaternion.identity);
 		p.GetComponent<Person> ().Initialize (pos);
 		p.GetComponent<Person> ().settingTarget (way.endPosX, way.endPosY);
 		

@@ -210,7 +210,7 @@ public class SaveManager : MonoBehaviour
                         if (n != null)
                         {                            
                             Vector3 pos = new Vector3(Convert.ToSingle(saveData.builds[i].position.x), Convert.ToSingle(saveData.builds[i].position.y), Convert.ToSingle(saveData.builds[i].position.z));
-                            Build buildClone = (Build)GameObject.Instantiate(n, pos, Quaternion.Euler(new Vector3(0f, Convert.ToSingle(saveData.builds[i].position.yRotation), 0f)));
+                            Build buildClone = GameObject.Instantiate(n, pos, Quaternion.Euler(new Vector3(0f, Convert.ToSingle(saveData.builds[i].position.yRotation), 0f)));
                             buildClone.buildStatus = (Build.BuildStatusType)saveData.builds[i].status;
                             _buildManager.addBuildStarted(buildClone);
                             // If the saved cell has no node, the building gets no sidewalk link.
@@ -487,7 +487,7 @@ public class SaveManager : MonoBehaviour
                     // timeW is the remaining seconds. With timeToComplete 100, started at 20 and
                     // saved at 50, timeW is 70 and timeToStart becomes 30, the elapsed whole
                     // seconds.
-                    float timeW = (_researchManager.progress[i].timeToComplete*1f) - (Time.time - _researchManager.progress[i].timeStarted);
+                    float timeW = _researchManager.progress[i].timeToComplete - (Time.time - _researchManager.progress[i].timeStarted);
 
                     saveData.researches[n].id = _researchManager.progress[i].id;
                     saveData.researches[n].timeToStart = Mathf.RoundToInt(_researchManager.progress[i].timeToComplete - timeW);

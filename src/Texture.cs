@@ -16,9 +16,9 @@ public class TextureUtils : MonoBehaviour
     /// </summary>
     public static void verifyResolution()
     {
-        float PropWidth = (float)Screen.width >= 1280.0f ? (float)Screen.width >= 1440.0f ? 1600.0f : 1440.0f : 1280.0f;
+        float PropWidth = Screen.width >= 1280.0f ? Screen.width >= 1440.0f ? 1600.0f : 1440.0f : 1280.0f;
 
-        float PropHeight = PropWidth * (float)Screen.height / (float)Screen.width;
+        float PropHeight = PropWidth * Screen.height / Screen.width;
         needFixTexture = true;
         fixTextureSizeBaseWidth = PropWidth;
         fixTextureSizeBaseHeight = PropHeight;
@@ -37,8 +37,8 @@ public class TextureUtils : MonoBehaviour
         {
 
             float newWidth = percentToScreenWidth(tex.width);
-            img.width = (int)Mathf.RoundToInt(newWidth);
-            img.height = (int)Mathf.RoundToInt(propHeight(tex.width, tex.height, newWidth));
+            img.width = Mathf.RoundToInt(newWidth);
+            img.height = Mathf.RoundToInt(propHeight(tex.width, tex.height, newWidth));
         }
 
         return (img);
@@ -51,35 +51,35 @@ public class TextureUtils : MonoBehaviour
         {
 
             float newWidth = percentToScreenWidth(img.texture.width);
-            img.width = (int)Mathf.RoundToInt(newWidth);
-            img.height = (int)Mathf.RoundToInt(propHeight(img.texture.width, img.texture.height, newWidth));
+            img.width = Mathf.RoundToInt(newWidth);
+            img.height = Mathf.RoundToInt(propHeight(img.texture.width, img.texture.height, newWidth));
 
         }
     }
 
     public static float percentToScreenWidth(float val)
     {
-        return (float)Screen.width * (float)percentOther(val, fixTextureSizeBaseWidth);
+        return Screen.width * percentOther(val, fixTextureSizeBaseWidth);
     }
 
     public static float percentToScreenHeight(float val)
     {
-        return (float)Screen.height * (float)percentOther(val, fixTextureSizeBaseHeight);
+        return Screen.height * percentOther(val, fixTextureSizeBaseHeight);
     }
 
     public static float percentOther(float middle, float other)
     {
-        return ((middle * 1.0f) / other) * 1.0f;
+        return middle / other;
     }
 
     public static float propHeight(float x, float y, float newX)
     {
-        return ((y * 1.0f) * newX) / (x * 1.0f);
+        return (y * newX) / x;
     }
 
     public static float propWidth(float x, float y, float newY)
     {
-        return ((x * 1.0f) * newY) / (y * 1.0f);
+        return (x * newY) / y;
     }
 
     public static float eW(float val)

@@ -69,7 +69,7 @@ public class Vehicle : MonoBehaviour {
     }
     
     public void settingTarget( int posX, int posY) {
-		PathfindingGrid target = _pathControl.getNodeGrid( (int)posX, (int)posY);
+		PathfindingGrid target = _pathControl.getNodeGrid( posX, posY);
 		targetPos = target.gameObject.transform.position;
 	}
 
