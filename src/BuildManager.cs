@@ -331,9 +331,7 @@ public class BuildManager : MonoBehaviour {
     //Esta rotina agenda a próxima geração de clientes
     private IEnumerator clientsGerator() {
         // Waits between a quarter of secondEquivalenceHour and frequencePerHour times it.
-        float rdn = Random.Range(TimerManager.secondEquivalenceHour/4f, TimerManager.secondEquivalenceHour * frequencePerHour);
-
-        yield return new WaitForSeconds(rdn);
+        yield return new WaitForSeconds(Random.Range(TimerManager.secondEquivalenceHour/4f, TimerManager.secondEquivalenceHour * frequencePerHour));
         generateClients();
     }
 
@@ -413,10 +411,9 @@ public class BuildManager : MonoBehaviour {
             interesting = (Build.BuildCategory)interInt;
         }
         
-        int a = Random.Range(0, peopleWays.Length);
-        Vector2 b = peopleWays[a];
+        Vector2 way = peopleWays[Random.Range(0, peopleWays.Length)];
 
-        Vector3 wayStart = _pathControl.getNodeGrid((int)b.x, (int)b.y).thisTransform.position;
+        Vector3 wayStart = _pathControl.getNodeGrid((int)way.x, (int)way.y).thisTransform.position;
 
         Person person = getNextClientAvailable();
 
@@ -646,10 +643,8 @@ public class BuildManager : MonoBehaviour {
 
     public void dayEventListener(CylerexEvent ev) {
         if (MainGame.globalMoney < 0) {
-            int fus = MainGame.globalMoney;
             // Daily interest is 1% of the debt, rounded: money at -2500 adds 25.
-            float fnos = Mathf.Abs(fus) * 0.01f;
-            weekJuros += Mathf.RoundToInt(fnos);
+            weekJuros += Mathf.RoundToInt(Mathf.Abs(MainGame.globalMoney) * 0.01f);
         }
 
         // Weekday 2 closes the agent week. On other days, one agent spawns when agents are active
@@ -730,9 +725,8 @@ public class BuildManager : MonoBehaviour {
 
     public void IAAgentInScene() {
         try {
-            int a = Random.Range(0, peopleWays.Length);
-            Vector2 b = peopleWays[a];
-            Vector3 startPosition = _pathControl.getNodeGrid((int)b.x, (int)b.y).thisTransform.position;
+            Vector2 way = peopleWays[Random.Range(0, peopleWays.Length)];
+            Vector3 startPosition = _pathControl.getNodeGrid((int)way.x, (int)way.y).thisTransform.position;
             
             // Only UnityException is caught, and a failed spawn is just logged.
             Instantiate (agentContractor, startPosition, Quaternion.identity);

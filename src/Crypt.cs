@@ -18,12 +18,11 @@ public class Crypt {
     /// equals input length.
     /// </summary>
     private static string InOutConversor(string text) {
-        StringBuilder input = new StringBuilder(text);
         StringBuilder output = new StringBuilder(text.Length);
         char c;
 
         for (int i = 0; i < text.Length; i++) {
-            c = input[i];
+            c = text[i];
             c = (char)(c ^ key);
             output.Append(c);
         }

@@ -74,10 +74,8 @@ public class GameManager : MonoBehaviour
 
 	void Start ()
 	{
-		float currentVolume = m_mainSoundTrack.volume;
 		// The setting is a percentage, e.g. a clip volume of 0.8 at setting 30 becomes 0.24.
-		currentVolume *= (MainGame.defaultMusicVolume / 100f);
-		m_mainSoundTrack.volume = currentVolume;
+		m_mainSoundTrack.volume *= (MainGame.defaultMusicVolume / 100f);
 	}
 	
 	public bool isSaving() {

@@ -62,10 +62,8 @@ public class MainGame
 		}
 		// The asset is read from Resources at "locale/<code>" and parsed as a Language XML
 		// document.
-		UnityEngine.Object tempAsset2 = Resources.Load ("locale/"+defaultLocale);
-		
 		XmlSerializer serializer = new XmlSerializer(typeof(Language));
-		_language = serializer.Deserialize(new StringReader(tempAsset2.ToString())) as Language;	
+		_language = serializer.Deserialize(new StringReader(Resources.Load ("locale/"+defaultLocale).ToString())) as Language;	
 
 		GC.Collect ();
 	}

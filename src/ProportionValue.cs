@@ -24,9 +24,7 @@ public class ProportionValue {
             }
         }
 
-        int val = intervals[random.Next(0, intervals.Length)];
-        intervals = null;
-        return val;
+        return intervals[random.Next(0, intervals.Length)];
     }
 
     /// <summary>

@@ -167,9 +167,8 @@ public class ResearchManager : MonoBehaviour
 		listShowMissons.RemoveAll (delegate (int obj) {
 			return obj == id;
 		});
-		ResearchManager.Missions tempMission = listOfMissions [id];
-		if(tempMission.SteamAchievement != Achievements.Achievement.ACH_NONE) {
-			Achievements.singleton.UnlockAchievement(tempMission.SteamAchievement);
+		if(listOfMissions [id].SteamAchievement != Achievements.Achievement.ACH_NONE) {
+			Achievements.singleton.UnlockAchievement(listOfMissions [id].SteamAchievement);
 		}
 		_audioManager.playFx (AudioManager.FxType.moneyCollect);
 		_audioManager.playFx (AudioManager.FxType.completeMission);

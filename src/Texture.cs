@@ -16,12 +16,10 @@ public class TextureUtils : MonoBehaviour
     /// </summary>
     public static void verifyResolution()
     {
-        float PropWidth = Screen.width >= 1280.0f ? Screen.width >= 1440.0f ? 1600.0f : 1440.0f : 1280.0f;
+        fixTextureSizeBaseWidth = Screen.width >= 1280.0f ? Screen.width >= 1440.0f ? 1600.0f : 1440.0f : 1280.0f;
 
-        float PropHeight = PropWidth * Screen.height / Screen.width;
+        fixTextureSizeBaseHeight = fixTextureSizeBaseWidth * Screen.height / Screen.width;
         needFixTexture = true;
-        fixTextureSizeBaseWidth = PropWidth;
-        fixTextureSizeBaseHeight = PropHeight;
     }
 
     /// <summary>

@@ -172,8 +172,7 @@ public class UI_Menu_ResolutionAndQuality : MonoBehaviour {
 
         qualities.AddOptions(qua);
 
-        int levelString = QualitySettings.GetQualityLevel();
-        qualities.value = levelString;
+        qualities.value = QualitySettings.GetQualityLevel();
         
     }
 }
