@@ -353,7 +353,7 @@ public class BuildManager : MonoBehaviour {
         int persoCapacity = limitClients + totalClientePerBuildCapacity;
 
         //Nunca passar do limite de clientes
-        persoCapacity = persoCapacity > 180 ? 180 : persoCapacity;
+        persoCapacity = persoCapacity > maxClientsGeneration ? maxClientsGeneration : persoCapacity;
 
         //Verificar se já não a limite de clientes
         if (clientsInScreen >= persoCapacity) {
