@@ -389,8 +389,8 @@ public class BuildManager : MonoBehaviour {
 
     private IEnumerator spawner() {
         // 1 to 4 shoppers, because the int upper bound is exclusive.
-        int versus = Random.Range(1, 5);
-        for(int i=0; i< versus; i++) {
+        int shoppers = Random.Range(1, 5);
+        for(int i=0; i< shoppers; i++) {
             
             //0 -> Random intereting
             spawnClient(0);
@@ -694,8 +694,8 @@ public class BuildManager : MonoBehaviour {
 
     private IEnumerator spawnerEvent(Build.BuildCategory interesting) {
         // Burst of 5 to 8 + eventTimes shoppers: eventTimes 2 gives 5 to 10.
-        int versus = Random.Range(5, 9+eventTimes);
-        for (int i = 0; i < versus; i++) {
+        int shoppers = Random.Range(5, 9+eventTimes);
+        for (int i = 0; i < shoppers; i++) {
             // When full, the iteration is skipped without waiting, so the burst ends early. No 180
             // cap applies here; shoppers beyond the pool are simply not spawned.
             if (clientsInScreen < limitClients + totalClientePerBuildCapacity) {

@@ -26,12 +26,12 @@ public class CarManager : MonoBehaviour
 		//bus
 		if (TimerManager.hour == 10) {
 			if (_buildMananger.buildStoreCompleted >= 10) {
-				VehicleWays bus = _buildMananger.busWay;
+				VehicleWays busWay = _buildMananger.busWay;
 
 				//get start position
-				PathfindingGrid start = _pathControl.getNodeGrid ((int)bus.ways[ 0 ].start.x, (int)bus.ways[ 0 ].start.y);
-				Vehicle thisBus = Instantiate(this.bus, start.thisTransform.position, Quaternion.identity);
-				thisBus.vehicleWay = bus;
+				PathfindingGrid start = _pathControl.getNodeGrid ((int)busWay.ways[ 0 ].start.x, (int)busWay.ways[ 0 ].start.y);
+				Vehicle thisBus = Instantiate(bus, start.thisTransform.position, Quaternion.identity);
+				thisBus.vehicleWay = busWay;
 
 			}
 		}

@@ -328,8 +328,8 @@ public class ConstructManager : MonoBehaviour
 	}
 
 	//get best orientation to sidewalk
-	private void getBestOrientation(int posX, int poxY, int orientationX, int orientationY) {
-		PathfindingGrid gridt = _pathControl.getNodeGrid (posX + orientationX, poxY + orientationY);
+	private void getBestOrientation(int posX, int posY, int orientationX, int orientationY) {
+		PathfindingGrid gridt = _pathControl.getNodeGrid (posX + orientationX, posY + orientationY);
 
 		if (gridt != null && gridt.type == PathfindingGrid.gridType.sidewalk && gridt.walkable) {
 			lastOrientationX = orientationX;

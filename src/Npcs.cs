@@ -145,19 +145,19 @@ public class Npcs : MonoBehaviour {
     private PathfindingGrid myGridPos;
     private void findExit() {
         moveNextNode = 0;
-        Vector2 getTarget = Vector2.zero;
+        Vector2 way = Vector2.zero;
         bool canFind = false;
         // With no way more than 10 grid units away, the first draw is taken.
         bool noneFar = Array.TrueForAll( _buildManager.peopleWays, w => Vector2.Distance( new Vector2( myGridPos.x, myGridPos.y ), w ) <= 10 );
         while(!canFind) {
-            getTarget = _buildManager.peopleWays[ UnityEngine.Random.Range( 0, _buildManager.peopleWays.Length ) ];
+            way = _buildManager.peopleWays[ UnityEngine.Random.Range( 0, _buildManager.peopleWays.Length ) ];
             // The distance is measured from the grid node taken in Awake, not from the current
             // position; draws repeat until a way lies more than 10 grid units away.
-            if ( noneFar || Vector2.Distance( new Vector2( myGridPos.x, myGridPos.y ), getTarget ) > 10 ) {
+            if ( noneFar || Vector2.Distance( new Vector2( myGridPos.x, myGridPos.y ), way ) > 10 ) {
                 canFind = true;
             }
         }
-		settingTarget( (int)getTarget.x, (int)getTarget.y );
+		settingTarget( (int)way.x, (int)way.y );
 	}
 
 	public void settingTarget( int posX, int posY) {

@@ -212,8 +212,8 @@ public class Person : MonoBehaviour {
         // Setting buy here makes arrival at the exit despawn the person instead of offering a
         // store.
         buy = true;
-        Vector2 getTarget = _buildManager.peopleWays[UnityEngine.Random.Range(0, _buildManager.peopleWays.Length)];
-        settingTarget( (int)getTarget.x, (int)getTarget.y );
+        Vector2 way = _buildManager.peopleWays[UnityEngine.Random.Range(0, _buildManager.peopleWays.Length)];
+        settingTarget( (int)way.x, (int)way.y );
     }
 
     private void enterInStore( Build store ) {

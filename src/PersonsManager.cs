@@ -20,14 +20,14 @@ public class PersonsManager : MonoBehaviour
 	void Start ()
 	{
 		_pathControl = GameObject.FindWithTag ("Pathfinding").GetComponent<PathfindingControl> ();	
-		SendMessage ("aleatoryCar");
+		SendMessage ("aleatoryPerson");
 	}
 	
 	/// <summary>
 	/// Spawns one walker after 3 to 7 seconds, because the integer Range excludes 8, then sends the
 	/// message again so spawning repeats.
 	/// </summary>
-	IEnumerator aleatoryCar ()
+	IEnumerator aleatoryPerson ()
 	{
 		yield return new WaitForSeconds (Random.Range (3, 8));
 		
@@ -40,6 +40,6 @@ public class PersonsManager : MonoBehaviour
 		p.GetComponent<Person> ().Initialize (pos);
 		p.GetComponent<Person> ().settingTarget (way.endPosX, way.endPosY);
 		
-		SendMessage ("aleatoryCar");
+		SendMessage ("aleatoryPerson");
 	}				
 }

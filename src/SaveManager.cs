@@ -301,11 +301,11 @@ public class SaveManager : MonoBehaviour
             string xmlString = MemoryCard.loadFile(configpath);
             if (!string.IsNullOrEmpty(xmlString))
             {            
-                XmlSerializer vs = new XmlSerializer(typeof(ConfigStatement));    
+                XmlSerializer serializer = new XmlSerializer(typeof(ConfigStatement));    
 				// A document with a DOCTYPE is rejected and reported through the catch, and no
 				// external resource is resolved. On any failure configData keeps its earlier
 				// value.
-				configData = vs.Deserialize(XmlReader.Create(new StringReader(xmlString), new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })) as ConfigStatement;				
+				configData = serializer.Deserialize(XmlReader.Create(new StringReader(xmlString), new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })) as ConfigStatement;				
             }    
         }catch
         {
@@ -321,9 +321,9 @@ public class SaveManager : MonoBehaviour
             string xmlString = MemoryCard.loadFile(savepath);
             if (!string.IsNullOrEmpty(xmlString))
             {            
-                XmlSerializer vs = new XmlSerializer(typeof(SaveListStatement));    
+                XmlSerializer serializer = new XmlSerializer(typeof(SaveListStatement));    
 				// An empty file clears saveListData, but a read error leaves the previous value.
-				saveListData = vs.Deserialize(XmlReader.Create(new StringReader(xmlString), new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })) as SaveListStatement;				
+				saveListData = serializer.Deserialize(XmlReader.Create(new StringReader(xmlString), new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })) as SaveListStatement;				
             }else{
                 saveListData = null;
             }
@@ -340,8 +340,8 @@ public class SaveManager : MonoBehaviour
             string xmlString = MemoryCard.loadFile(filepath);		
             if (!string.IsNullOrEmpty(xmlString))
             {            
-                XmlSerializer vs = new XmlSerializer(typeof(SaveStatement));    
-				saveData = vs.Deserialize(XmlReader.Create(new StringReader(xmlString), new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })) as SaveStatement;				
+                XmlSerializer serializer = new XmlSerializer(typeof(SaveStatement));    
+				saveData = serializer.Deserialize(XmlReader.Create(new StringReader(xmlString), new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })) as SaveStatement;				
             }    
         }catch
         {
@@ -376,9 +376,9 @@ public class SaveManager : MonoBehaviour
 		// The work waits for the end of the frame before writing.
 		yield return new WaitForEndOfFrame();
 		
-        XmlSerializer vs = new XmlSerializer(typeof(SaveListStatement));   
+        XmlSerializer serializer = new XmlSerializer(typeof(SaveListStatement));   
         StringWriter str = new StringWriter();
-        vs.Serialize(str, saveListData); 
+        serializer.Serialize(str, saveListData); 
         try
         {
 
@@ -411,9 +411,9 @@ public class SaveManager : MonoBehaviour
         configData.music_volume = MainGame.defaultMusicVolume;
         configData.sfx_volume = MainGame.defaultSfxVolume;
 
-        XmlSerializer vs = new XmlSerializer(typeof(ConfigStatement));   
+        XmlSerializer serializer = new XmlSerializer(typeof(ConfigStatement));   
         StringWriter str = new StringWriter();
-        vs.Serialize(str, configData); 
+        serializer.Serialize(str, configData); 
         try
         {
 
@@ -585,9 +585,9 @@ public class SaveManager : MonoBehaviour
         }
         // Serializing runs after the gather try, so a caught UnityException still writes whatever
         // fields were filled.
-        XmlSerializer vs = new XmlSerializer(typeof(SaveStatement));   
+        XmlSerializer serializer = new XmlSerializer(typeof(SaveStatement));   
         StringWriter str = new StringWriter();
-        vs.Serialize(str, saveData); 
+        serializer.Serialize(str, saveData); 
         try
         {
 			MemoryCard.saveFile(filepath, str.ToString());
